@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Devildom
+{
+    public class Bullet : MonoBehaviour
+    {
+        void attack()
+        {
+            GameManager.Instance.EnemyBeAttack();
+        }
+    }
+}
