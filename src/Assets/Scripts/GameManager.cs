@@ -4094,7 +4094,7 @@ namespace Devildom
 
         private void Update()
         {
-            if (myPet.activeSelf)
+            if (myPet && myPet.activeSelf)
             {
                 if (Mathf.Abs(petContent.GetComponent<RectTransform>().anchoredPosition.x - targetX) > 3)
                 {

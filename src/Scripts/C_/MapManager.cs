@@ -364,7 +364,7 @@ namespace Devildom
                 else
                     dailyTalk.SetActive(false);
             }
-            if (Walls[(int)temppos.x, (int)temppos.y].wallType == WallType.None)
+            if (Walls[(int)temppos.x, (int)temppos.y].wallType == WallType.OUT_Wall)
                 return false;
             bool pddx = false;
 			for (int i = inititemlist.Count-1; i >=0; i--)

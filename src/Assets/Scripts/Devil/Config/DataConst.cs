@@ -9,6 +9,7 @@ namespace Devildom {
         public static int COLS = 33;
         //走一步的大小
         public static int ONE_STEP = 48;
+        public static int TUNING_BY_PIVOT = 24;
         //障碍物危险来临提示次数
         public static int Obtical_Attack_Times = 1;
         //角色个数

@@ -1,0 +1,6 @@
+namespace Devildom
+{
+	public class Trap : MapItemFather
+	{
+	}
+}

@@ -1,0 +1,227 @@
+// Stand-in for Unity's UnityEngine.Object, Component, Behaviour and the inspector attributes (engine stand-in, not the real engine).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	[Flags]
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+	// Base of every engine object. A destroyed object compares equal to null and converts to false ("fake null").
+	public class Object
+	{
+		internal string _name = "";
+		internal bool _destroyed;
+
+		public virtual string name {
+			get { return _name; }
+			set { _name = value ?? ""; }
+		}
+
+		public HideFlags hideFlags { get; set; }
+
+		internal Object ShallowCopy() {
+			return (Object)MemberwiseClone();
+		}
+
+		internal static bool IsNull(Object o) {
+			return ReferenceEquals(o, null) || o._destroyed;
+		}
+
+		public static bool operator ==(Object a, Object b) {
+			bool an = IsNull(a), bn = IsNull(b);
+			if (an || bn) return an && bn;
+			return ReferenceEquals(a, b);
+		}
+
+		public static bool operator !=(Object a, Object b) {
+			return !(a == b);
+		}
+
+		public static implicit operator bool(Object o) {
+			return !IsNull(o);
+		}
+
+		public override bool Equals(object other) {
+			return base.Equals(other);
+		}
+
+		public override int GetHashCode() {
+			return base.GetHashCode();
+		}
+
+		public int GetInstanceID() {
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+		}
+
+		public override string ToString() {
+			return name + " (" + GetType().FullName + ")";
+		}
+
+		// Deferred to the end of the current frame (GameObject or Component).
+		public static void Destroy(Object obj) {
+			Engine.DestroyDeferred(obj);
+		}
+
+		public static void DestroyImmediate(Object obj) {
+			Engine.DestroyNow(obj);
+		}
+
+		public static void DontDestroyOnLoad(Object obj) {
+		}
+
+		// Deep copy of the object tree with its components' field values; references inside the tree point into the copy.
+		public static T Instantiate<T>(T original) where T : Object {
+			return (T)Engine.Instantiate(original, null, false);
+		}
+
+		public static T Instantiate<T>(T original, Transform parent) where T : Object {
+			return (T)Engine.Instantiate(original, parent, true);
+		}
+
+		public static T FindObjectOfType<T>() where T : Object {
+			foreach (GameObject g in Engine.AllObjects(true)) {
+				if (typeof(T) == typeof(GameObject)) return g as T;
+				foreach (Component c in g._components) {
+					if (c is T && !c._destroyed) return (T)(Object)c;
+				}
+			}
+			return null;
+		}
+
+		public static T[] FindObjectsOfType<T>() where T : Object {
+			List<T> list = new List<T>();
+			foreach (GameObject g in Engine.AllObjects(true)) {
+				foreach (Component c in g._components) {
+					if (c is T && !c._destroyed) list.Add((T)(Object)c);
+				}
+			}
+			return list.ToArray();
+		}
+	}
+
+	// A part of a GameObject.
+	public class Component : Object
+	{
+		internal GameObject _go;
+		internal bool _awoken, _started, _registered;
+		internal Action _update, _fixedUpdate;
+
+		public override string name {
+			get { return _go != null ? _go.name : _name; }
+			set { if (_go != null) _go.name = value; else _name = value ?? ""; }
+		}
+
+		public GameObject gameObject {
+			get { return _go; }
+		}
+
+		public Transform transform {
+			get { return _go != null ? _go._transform : null; }
+		}
+
+		public string tag {
+			get { return _go != null ? _go.tag : "Untagged"; }
+			set { if (_go != null) _go.tag = value; }
+		}
+
+		public T GetComponent<T>() {
+			return _go != null ? _go.GetComponent<T>() : default(T);
+		}
+
+		public Component GetComponent(Type type) {
+			return _go != null ? _go.GetComponent(type) : null;
+		}
+
+		public T GetComponentInChildren<T>() {
+			return _go != null ? _go.GetComponentInChildren<T>() : default(T);
+		}
+
+		public T[] GetComponentsInChildren<T>() {
+			return _go != null ? _go.GetComponentsInChildren<T>() : new T[0];
+		}
+
+		public T[] GetComponents<T>() {
+			return _go != null ? _go.GetComponents<T>() : new T[0];
+		}
+
+		public T GetComponentInParent<T>() {
+			return _go != null ? _go.GetComponentInParent<T>() : default(T);
+		}
+
+		public bool CompareTag(string t) {
+			return tag == t;
+		}
+	}
+
+	// A component that can be enabled or disabled (Update/FixedUpdate stop while disabled; coroutines and Invokes go on).
+	public class Behaviour : Component
+	{
+		internal bool _enabled = true;
+		internal bool _enabledState;	// OnEnable has been sent and OnDisable not yet
+
+		public bool enabled {
+			get { return _enabled; }
+			set {
+				if (_enabled == value) return;
+				_enabled = value;
+				Engine.EnabledChanged(this);
+			}
+		}
+
+		public bool isActiveAndEnabled {
+			get { return _enabled && _go != null && _go.activeInHierarchy; }
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.All)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
+	public abstract class PropertyAttribute : Attribute
+	{
+		protected PropertyAttribute() {
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+	public class HeaderAttribute : PropertyAttribute
+	{
+		public readonly string header;
+		public HeaderAttribute(string header) { this.header = header; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public class TooltipAttribute : PropertyAttribute
+	{
+		public readonly string tooltip;
+		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+	public class SpaceAttribute : PropertyAttribute
+	{
+		public readonly float height;
+		public SpaceAttribute() { height = 8; }
+		public SpaceAttribute(float height) { this.height = height; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class DisallowMultipleComponent : Attribute
+	{
+	}
+}
