@@ -23,7 +23,8 @@ public static class Program {
 			}
 		}
 		Host.SaveDir = save;
-		Host.OnLog += line => Console.WriteLine("[log] " + line);
+		Host.OnLog += line => Console.WriteLine(line.StartsWith("[") ? line : "[log] " + line);
+		Host.OnSound += Console.WriteLine;
 		Host.LoadScene();
 		Host.Frames(Settle);
 
@@ -115,6 +116,7 @@ public static class Program {
 					break;
 				}
 				Vector3 now = p.transform.position;
+				Console.WriteLine("dbg " + i + " pos=" + now.x + "," + now.y + " lp=" + p.position.x + "," + p.position.y + " moving=" + p.ismoving + " pause=" + GameManager.Instance.ispause + " timer=" + timer + " ts=" + Time.timeScale + " tp=" + GameManager.Instance.timePause + " tuiSong=" + GameManager.Instance.tuiSong + "/" + GameManager.Instance.tuiSongPet + " guide=" + PlayerPrefs.GetInt("devildom_guide", 0));
 				float d = Math.Abs(horizontal ? now.x - start.x : now.y - start.y);
 				if (p.ismoving || d > 1) {
 					moved = true;
@@ -134,8 +136,9 @@ public static class Program {
 
 	static Player FindPlayer() {
 		foreach (GameObject g in Host.All()) {
-			if (g.name == "Player") {
-				return g.GetComponent<Player>();
+			Player[] p = g.name == "Player" ? g.GetComponents<Player>() : null;
+			if (p != null && p.Length > 0) {
+				return p[0];
 			}
 		}
 		return null;
@@ -149,22 +152,22 @@ public static class Program {
 		Dictionary<GameObject, char> kinds = new Dictionary<GameObject, char>();
 		List<SpriteRenderer> sprites = new List<SpriteRenderer>();
 		foreach (GameObject g in Host.All()) {
-			if (g.transform.parent != null) {
+			if (!g.activeInHierarchy) {
 				continue;
 			}
-			foreach (MonoBehaviour m in g.transform.GetComponentsInChildren<MonoBehaviour>()) {
+			foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>()) {
 				char c = KindOf(m);
 				char had;
-				if (c != ' ' && (!kinds.TryGetValue(m.gameObject, out had) || Rank(c) > Rank(had))) {
-					kinds[m.gameObject] = c;
+				if (c != ' ' && (!kinds.TryGetValue(g, out had) || Rank(c) > Rank(had))) {
+					kinds[g] = c;
 				}
 			}
-			sprites.AddRange(g.transform.GetComponentsInChildren<SpriteRenderer>());
+			sprites.AddRange(g.GetComponents<SpriteRenderer>());
 		}
 		char[,] grid = new char[Cols, Rows];
 		bool any = false;
 		foreach (SpriteRenderer r in sprites) {
-			if (r == null || !r.gameObject.activeInHierarchy || !r.enabled || r.sprite == null) {
+			if (!r.enabled || r.sprite == null) {
 				continue;
 			}
 			char c = ' ';

@@ -120,6 +120,7 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type, bool fillArt, bool requirements) {
 			if (go == null || go._destroyed) return null;
 			if (type == typeof(Transform) || type == typeof(RectTransform)) return go._transform;
+			if (type == typeof(Renderer)) type = typeof(SpriteRenderer);	// a 2D game: the renderer made for a lookup is a sprite renderer
 			if (!CanCreate(type)) {
 				Debug.LogError("AddComponent: cannot add " + type.Name + " to " + go.name + " (not a concrete Component)");
 				return null;

@@ -1,6 +1,7 @@
 // Stand-in for the GSDKUnityLib.GSDK billing SDK of the TV channels (billing stand-in, not the real GSDK; it never charges anyone).
 //
-// It answers UNPAID: StartPayAsync calls back with EPayResultStatus.FAILED and no order,
+// It answers UNPAID: StartPayAsync opens a channel order (reported to the SetReturnCheckOrder callback, as a
+// channel reports an order that may stay unfinished) and calls back with EPayResultStatus.FAILED for it;
 // StartCheckOrderAsync calls back with ECheckOrderResultStatus.NOT_PAID.
 // The one exception is GSDK.PaidForTests, a static switch meant for tests alone: no run, command, setting,
 // environment variable, PlayerPrefs key, gift code or date sets it; only a test's own code assigns it.
@@ -57,22 +58,21 @@ namespace GSDKUnityLib
 			if (onInitialized != null) GSDKRunner.Post(delegate { onInitialized(true); });
 		}
 
-		// The real SDK reports unfinished channel orders through this callback. The stand-in creates no order
-		// that could be left unfinished, so the callback is never invoked.
+		Action<string> returnCheckOrder;
+
+		// Told the id of every order a payment opens, before the payment's result.
 		public void SetReturnCheckOrder(Action<string> callback) {
+			returnCheckOrder = callback;
 		}
 
 		public void StartPayAsync(PayInfo payInfo, Action<PayResultInfo> callback) {
 			PayResultInfo result = new PayResultInfo();
-			if (PaidForTests) {
-				result.Status = EPayResultStatus.SUCCESS;
-				result.OrderIDStr = NewOrderId();
-			} else {
-				result.Status = EPayResultStatus.FAILED;
-				result.OrderIDStr = string.Empty;
-			}
+			result.Status = PaidForTests ? EPayResultStatus.SUCCESS : EPayResultStatus.FAILED;
+			result.OrderIDStr = NewOrderId();
+			Action<string> report = returnCheckOrder;
+			if (report != null) GSDKRunner.Post(delegate { report(result.OrderIDStr); });
 			Debug.Log("[GSDK stand-in] pay " + (payInfo == null ? "?" : payInfo.PropID) + " -> " + result.Status
-				+ (result.OrderIDStr.Length > 0 ? " order " + result.OrderIDStr : string.Empty));
+				+ " order " + result.OrderIDStr);
 			if (callback != null) GSDKRunner.Post(delegate { callback(result); });
 		}
 
