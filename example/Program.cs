@@ -51,7 +51,7 @@ public static class Program {
 		return 0;
 	}
 
-	static bool Run(string cmd) {
+	public static bool Run(string cmd) {
 		string[] w = cmd.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		string arg = w.Length > 1 ? w[1].Trim() : "";
 		switch (w[0]) {
@@ -116,7 +116,6 @@ public static class Program {
 					break;
 				}
 				Vector3 now = p.transform.position;
-				Console.WriteLine("dbg " + i + " pos=" + now.x + "," + now.y + " lp=" + p.position.x + "," + p.position.y + " moving=" + p.ismoving + " pause=" + GameManager.Instance.ispause + " timer=" + timer + " ts=" + Time.timeScale + " tp=" + GameManager.Instance.timePause + " tuiSong=" + GameManager.Instance.tuiSong + "/" + GameManager.Instance.tuiSongPet + " guide=" + PlayerPrefs.GetInt("devildom_guide", 0));
 				float d = Math.Abs(horizontal ? now.x - start.x : now.y - start.y);
 				if (p.ismoving || d > 1) {
 					moved = true;
@@ -185,7 +184,8 @@ public static class Program {
 				}
 			}
 			any = true;
-			int x = (int)Math.Round(at.position.x / Cell), y = (int)Math.Round((at.position.y + 24) / Cell);
+			// walls, boxes, items and traps stand at y = 48*row, the player and monsters at 48*row - 24: both give row here
+			int x = (int)Math.Round(at.position.x / Cell), y = (int)Math.Floor((at.position.y + 24) / Cell + 0.01f);
 			if (x >= 0 && x < Cols && y >= 0 && y < Rows && Rank(c) > Rank(grid[x, y])) {
 				grid[x, y] = c;
 			}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using GSDKUnityLib;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Devildom.Tests
+{
+	// Starts the game the way the host does (the scene data, a fresh save folder, a seed) and plays it with the host's commands.
+	public static class Game
+	{
+		// A fresh game (nothing saved) unless a save folder of an earlier run is given.
+		public static string Start(int seed = 1, string save = null, bool named = true) {
+			Host.Reset();
+			ResetStatics();
+			GSDK.PaidForTests = false;
+			Environment.SetEnvironmentVariable("GSDK_CHANNEL", null);
+			Host.SaveDir = save ?? Path.Combine(Path.GetTempPath(), "devildom-test-" + Guid.NewGuid().ToString("N"));
+			Host.Seed(seed);
+			Host.LoadScene();
+			Host.Frames(10);
+			if (named && save == null) {
+				Play("click Canvas/namePanel/Button");
+			}
+			return Host.SaveDir;
+		}
+
+		// From the entrance into the main city, with the guide notice read and closed.
+		public static void EnterCity() {
+			Play("enter", "wait 6", "enter");
+		}
+
+		public static void Play(params string[] commands) {
+			foreach (string c in commands) {
+				Assert.True(Program.Run(c), c);
+				Host.Frames(10);
+			}
+		}
+
+		// The text of the active Text at that scene path, or null.
+		public static string Text(string path) {
+			foreach (KeyValuePair<string, string> t in Host.Texts()) {
+				if (t.Key == path) {
+					return t.Value;
+				}
+			}
+			return null;
+		}
+
+		public static bool Shows(string fragment) {
+			return Host.Texts().Any(t => t.Value.Contains(fragment));
+		}
+
+		public static bool Active(string path) {
+			GameObject g = Host.At(path);
+			return g != null && g.activeInHierarchy;
+		}
+
+		public static Player Player {
+			get { return GameManager.Instance.player; }
+		}
+
+		public static SaveData Save {
+			get { return GameManager.Instance.savedata; }
+		}
+
+		// The singletons the game keeps in statics live as long as the process: a new game starts them anew, as a new process would.
+		static void ResetStatics() {
+			foreach (Type t in typeof(GameManager).Assembly.GetTypes()) {
+				if (t.IsGenericTypeDefinition) {
+					continue;
+				}
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+					if (f.IsLiteral || f.IsInitOnly || f.FieldType != t) {
+						continue;
+					}
+					f.SetValue(null, typeof(Component).IsAssignableFrom(t) ? null : Activator.CreateInstance(t, true));
+				}
+			}
+			UIControl.controlList.Clear();
+			UIControl.NowShowControlUITV = null;
+			UIControl.CanResponseKeyControlUITV = true;
+			GSDKpay.IsCheckOrder = false;
+		}
+	}
+}
