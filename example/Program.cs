@@ -148,6 +148,16 @@ public static class Program {
 		foreach (KeyValuePair<string, string> t in Host.Texts()) {
 			Console.WriteLine(t.Key + ": " + (t.Value ?? "").Replace("\n", "\\n"));
 		}
+		List<string> buttons = new List<string>();
+		foreach (GameObject g in Host.All()) {
+			if (g.activeInHierarchy && g.GetComponents<UnityEngine.UI.Button>().Length > 0) {
+				buttons.Add(Host.PathOf(g.transform));
+			}
+		}
+		Console.WriteLine("buttons: " + string.Join("  ", buttons));
+		if (UIControl.NowShowControlUITV != null && UIControl.NowShowControlUITV.nowBtn != null) {
+			Console.WriteLine("focus: " + Host.PathOf(UIControl.NowShowControlUITV.nowBtn.transform));
+		}
 		Dictionary<GameObject, char> kinds = new Dictionary<GameObject, char>();
 		List<SpriteRenderer> sprites = new List<SpriteRenderer>();
 		foreach (GameObject g in Host.All()) {
