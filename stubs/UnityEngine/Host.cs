@@ -130,8 +130,8 @@ namespace UnityEngine
 				foreach (Component c in g._components) {
 					Text tx = c as Text;
 					if (tx != null && !tx._destroyed && tx._enabled && !string.IsNullOrEmpty(tx.text)) list.Add(new KeyValuePair<string, string>(PathOf(g._transform), tx.text));
-					InputField inp = c as InputField;	// an input field shows its text too
-					if (inp != null && !inp._destroyed && inp._enabled && !string.IsNullOrEmpty(inp.text)) list.Add(new KeyValuePair<string, string>(PathOf(g._transform), inp.text));
+					InputField inp = c as InputField;	// an input field shows its text too, enabled or not
+					if (inp != null && !inp._destroyed && !string.IsNullOrEmpty(inp.text)) list.Add(new KeyValuePair<string, string>(PathOf(g._transform), inp.text));
 				}
 			}
 			return list;
