@@ -122,7 +122,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// Texts on screen: enabled Text and InputField components active in the hierarchy with a non-empty text, as (path, text), in hierarchy order.
+		// Texts on screen: enabled Text and (any) InputField components active in the hierarchy with a non-empty text, as (path, text), in hierarchy order.
 		public static List<KeyValuePair<string, string>> Texts() {
 			List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
 			foreach (GameObject g in All()) {
@@ -130,8 +130,8 @@ namespace UnityEngine
 				foreach (Component c in g._components) {
 					Text tx = c as Text;
 					if (tx != null && !tx._destroyed && tx._enabled && !string.IsNullOrEmpty(tx.text)) list.Add(new KeyValuePair<string, string>(PathOf(g._transform), tx.text));
-					InputField inp = c as InputField;	// an input field shows its text too
-					if (inp != null && !inp._destroyed && inp._enabled && !string.IsNullOrEmpty(inp.text)) list.Add(new KeyValuePair<string, string>(PathOf(g._transform), inp.text));
+					InputField inp = c as InputField;	// an input field shows its text too, also while disabled (its text child still draws it)
+					if (inp != null && !inp._destroyed && !string.IsNullOrEmpty(inp.text)) list.Add(new KeyValuePair<string, string>(PathOf(g._transform), inp.text));
 				}
 			}
 			return list;

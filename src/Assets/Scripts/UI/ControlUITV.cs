@@ -10,6 +10,7 @@ public class ControlUITV : MonoBehaviour {
 	public TVBtn[] buttons = new TVBtn[0];
 	public bool isGetOldBut = false;//back on top after the panel above closed: true = focus nowBtn again, false = refresh()
 	public ControlUITV fromUI;
+	TVBtn[] fixedButtons;//buttons before the first refreshButtonsTable
 	static int usedFrame = -1;//frame whose key press a panel has already acted on (usedBy: that panel; a destroyed one voids it)
 	static ControlUITV usedBy;
 
@@ -115,8 +116,17 @@ public class ControlUITV : MonoBehaviour {
 				list[n++] = btns[i];
 			}
 		}
-		buttons = new TVBtn[n];
+		if(fixedButtons == null) {
+			fixedButtons = buttons;
+		}
+		//the panel's own buttons (e.g. MyPet's BackButton) stay reachable, in the row below the table
+		buttons = new TVBtn[n + fixedButtons.Length];
 		System.Array.Copy(list, buttons, n);
+		for(int i = 0; i < fixedButtons.Length; i++) {
+			fixedButtons[i].SetBtnIndex(startX + i, startY + (n + columns - 1) / columns, startIndex + n + i);
+			fixedButtons[i].canchoose = true;
+			buttons[n + i] = fixedButtons[i];
+		}
 		nowBtn = null;
 	}
 
