@@ -15,12 +15,12 @@ namespace Devildom.Tests
 	// Starts the game the way the host does (the scene data, a fresh save folder, a seed) and plays it with the host's commands.
 	public static class Game
 	{
-		// A fresh game (nothing saved) unless a save folder of an earlier run is given.
-		public static string Start(int seed = 1, string save = null, bool named = true) {
+		// A fresh game (nothing saved) unless a save folder of an earlier run is given; channel = the GSDK channel (GSDK_CHANNEL), none by default.
+		public static string Start(int seed = 1, string save = null, bool named = true, string channel = null) {
 			Host.Reset();
 			ResetStatics();
 			GSDK.PaidForTests = false;
-			Environment.SetEnvironmentVariable("GSDK_CHANNEL", null);
+			Environment.SetEnvironmentVariable("GSDK_CHANNEL", channel);
 			Host.SaveDir = save ?? Path.Combine(Path.GetTempPath(), "devildom-test-" + Guid.NewGuid().ToString("N"));
 			Host.Seed(seed);
 			Host.LoadScene();
