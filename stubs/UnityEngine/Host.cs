@@ -11,6 +11,9 @@ namespace UnityEngine
 	{
 		// PlayerPrefs file folder (default "save" under the current directory); set before LoadScene.
 		public static string SaveDir = "save";
+		// Host/test side: the folder Resources.Load reads from instead of <bin>/Assets/Resources when set (null = default);
+		// set before LoadScene; Reset keeps it (e.g. a test's copy with another config.txt).
+		public static string ResourcesRoot;
 		// Every Debug.Log line; LogError lines start with "[error] ", LogWarning lines with "[warning] " (thread-safe add).
 		public static List<string> Logs = new List<string>();
 		public static event Action<string> OnLog;

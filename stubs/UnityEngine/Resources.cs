@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Resources, TextAsset, Application, RuntimePlatform and WWW (engine stand-in, not the real engine).
-// Resources root: <bin>/Assets/Resources/. StreamingAssets: <bin>/Assets/StreamingAssets (no trailing slash).
+// Resources root: <bin>/Assets/Resources/ (or Host.ResourcesRoot when a host or test sets it). StreamingAssets: <bin>/Assets/StreamingAssets (no trailing slash).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,7 +40,7 @@ namespace UnityEngine
 		static readonly string[] textExts = { ".txt", ".json", ".bytes", ".csv", ".xml" };
 
 		internal static string Root {
-			get { return Path.Combine(AppContext.BaseDirectory, "Assets", "Resources"); }
+			get { return Host.ResourcesRoot ?? Path.Combine(AppContext.BaseDirectory, "Assets", "Resources"); }
 		}
 
 		public static T Load<T>(string path) where T : Object {
