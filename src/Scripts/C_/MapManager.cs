@@ -393,7 +393,7 @@ namespace Devildom
 
 					if (inititemlist[i].maptype == MapType.Item)
                     {
-                        if ((inititemlist[i] as Item).itemtype == ItemType.Food||(inititemlist[i] as Item).itemtype==ItemType.ChestWeapon)
+                        if ((inititemlist[i] as Item).itemtype == ItemType.Chest||(inititemlist[i] as Item).itemtype==ItemType.ChestWeapon)
                         {
                             Invoke("FindWar", 0.3f - 0.01f);
                             EnemyMove();

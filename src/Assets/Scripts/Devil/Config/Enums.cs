@@ -51,7 +51,6 @@ namespace Devildom
 	{
 		Chest = 0,
 		ChestWeapon,
-		Food,
 		HP01,
 		HP02,
 		HP03,
