@@ -64,8 +64,21 @@ namespace Devildom.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("devildom_level"));
 		}
 
+		// The quarters around the cross (column 16, row 11) that hold floor.
+		static int FloorQuarters() {
+			bool[] q = new bool[4];
+			for (int x = 0; x < DataConst.COLS; x++) {
+				for (int y = 0; y < DataConst.ROWS; y++) {
+					if (x != 16 && y != 11 && Map.Walls[x, y].wallType == WallType.FLOOR) {
+						q[(x > 16 ? 1 : 0) + (y > 11 ? 2 : 0)] = true;
+					}
+				}
+			}
+			return q.Count(b => b);
+		}
+
 		[Fact]
-		public void FloorsBuildOnManySeedsWithABossEveryFifthFloorAndSpecialsPastTwenty() {
+		public void FloorsBuildFourRoomsOnManySeedsWithABossEveryFifthFloorAndSpecialsPastTwenty() {
 			string where = "";
 			Task run = Task.Run(() => {
 				foreach (int seed in new[] { 3, 7, 11 }) {
@@ -80,6 +93,7 @@ namespace Devildom.Tests
 						Assert.True(Map.enemyList.Count(e => !e.boss && !e.special) >= 3, where);
 						Assert.True(Map.inititemlist.OfType<Obtical>().Count() >= 20, where);
 						Assert.Contains(Map.inititemlist.OfType<Item>(), i => i.itemtype == ItemType.Chest);
+						Assert.Equal(4, FloorQuarters());	// a room each side of the centre cross
 						Vector2 p = Game.Player.position;
 						Assert.Equal(WallType.FLOOR, Map.Walls[(int)p.x, (int)p.y].wallType);
 					}
