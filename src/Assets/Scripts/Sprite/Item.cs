@@ -88,7 +88,7 @@ namespace Devildom
 				{
 					this.weaponSpriteIndex = Random.Range(1, names.Length + 1);
 				}
-				ChineseName = names[Mathf.Clamp(this.weaponSpriteIndex - 1, 0, names.Length - 1)];
+				ChineseName = names[this.weaponSpriteIndex - 1];
 				isGung = (kind == 1 && (this.weaponSpriteIndex == 7 || this.weaponSpriteIndex == 8)) || (kind == 2 && this.weaponSpriteIndex == 5);
 				SetSprite(WeaponSprites(kind), this.weaponSpriteIndex - 1);
 			}
@@ -160,10 +160,7 @@ namespace Devildom
 
 		private void SetSprite(Sprite[] sprites, int index)
 		{
-			if (sprites != null && sprites.Length > 0)
-			{
-				GetComponent<SpriteRenderer>().sprite = sprites[Mathf.Clamp(index, 0, sprites.Length - 1)];
-			}
+			GetComponent<SpriteRenderer>().sprite = sprites[Mathf.Clamp(index, 0, sprites.Length - 1)];
 		}
 
 		//非装备物品的显示名

@@ -17,11 +17,7 @@ namespace Devildom
 		public void Move(Vector2 cell)
 		{
 			transform.position = new Vector3(cell.x * DataConst.ONE_STEP, cell.y * DataConst.ONE_STEP - DataConst.TUNING_BY_PIVOT);
-			SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-			if (spriteRenderer != null)
-			{
-				spriteRenderer.sortingOrder = 500 - (int)cell.y * 10 + 5;
-			}
+			GetComponent<SpriteRenderer>().sortingOrder = 500 - (int)cell.y * 10 + 5;
 		}
 	}
 }

@@ -14,20 +14,17 @@ namespace Devildom
 		public bool coin;
 		//各地板样式的箱子图片
 		public Sprite[] sprites;
-		private bool broken;
 
 		public void SetFloorType(FloorType floorType)
 		{
-			if (sprites != null && (int)floorType >= 0 && (int)floorType < sprites.Length)
-			{
-				GetComponent<SpriteRenderer>().sprite = sprites[(int)floorType];
-			}
+			GetComponent<SpriteRenderer>().sprite = sprites[(int)floorType];
 		}
 
 		//被玩家撞或被炸弹炸
 		public void BeAttacked()
 		{
-			if (broken)
+			//已经碎了（同一帧又被撞或被炸）
+			if (obticalTimes <= 0)
 			{
 				return;
 			}
@@ -37,7 +34,6 @@ namespace Devildom
 			{
 				return;
 			}
-			broken = true;
 			MapManager map = MapManager.Instance;
 			int x = (int)pos.x;
 			int y = (int)pos.y;

@@ -13,10 +13,6 @@ namespace Devildom
 		{
 			this.wallType = wallType;
 			SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-			if (spriteRenderer == null)
-			{
-				return;
-			}
 			//主城和空格子不画
 			if (wallType == WallType.None || floorType == FloorType.None)
 			{
@@ -24,10 +20,7 @@ namespace Devildom
 				return;
 			}
 			Sprite[] sprites = wallType == WallType.OUT_Wall ? wallSprites : floorSprites;
-			if (sprites != null && (int)floorType < sprites.Length)
-			{
-				spriteRenderer.sprite = sprites[(int)floorType];
-			}
+			spriteRenderer.sprite = sprites[(int)floorType];
 			spriteRenderer.sortingOrder = wallType == WallType.OUT_Wall ? 500 - row * 10 : 0;
 			spriteRenderer.enabled = true;
 		}

@@ -104,28 +104,20 @@ public class ControlUITV : MonoBehaviour {
 
 	//Buttons built at run time: the first count of btns, laid out in rows of columns from (startX, startY), btnIndex from startIndex.
 	public void refreshButtonsTable(TVBtn[] btns, int count, int columns, int startX, int startY, int startIndex) {
-		if(columns <= 0) {
-			columns = count;
-		}
-		int n = 0;
-		TVBtn[] list = new TVBtn[Mathf.Min(count, btns.Length)];
-		for(int i = 0; i < list.Length; i++) {
-			if(btns[i] != null) {
-				btns[i].SetBtnIndex(startX + n % columns, startY + n / columns, startIndex + n);
-				btns[i].SetMyControlUITV(this, 0, 0);
-				list[n++] = btns[i];
-			}
-		}
 		if(fixedButtons == null) {
 			fixedButtons = buttons;
 		}
+		buttons = new TVBtn[count + fixedButtons.Length];
+		for(int i = 0; i < count; i++) {
+			btns[i].SetBtnIndex(startX + i % columns, startY + i / columns, startIndex + i);
+			btns[i].SetMyControlUITV(this, 0, 0);
+			buttons[i] = btns[i];
+		}
 		//the panel's own buttons (e.g. MyPet's BackButton) stay reachable, in the row below the table
-		buttons = new TVBtn[n + fixedButtons.Length];
-		System.Array.Copy(list, buttons, n);
 		for(int i = 0; i < fixedButtons.Length; i++) {
-			fixedButtons[i].SetBtnIndex(startX + i, startY + (n + columns - 1) / columns, startIndex + n + i);
+			fixedButtons[i].SetBtnIndex(startX + i, startY + (count + columns - 1) / columns, startIndex + count + i);
 			fixedButtons[i].canchoose = true;
-			buttons[n + i] = fixedButtons[i];
+			buttons[count + i] = fixedButtons[i];
 		}
 		nowBtn = null;
 	}
@@ -159,7 +151,7 @@ public class ControlUITV : MonoBehaviour {
 
 	bool IsGrid() {
 		foreach(TVBtn b in buttons) {
-			if(b != null && (b.IndexX != 0 || b.IndexY != 0)) {
+			if(b.IndexX != 0 || b.IndexY != 0) {
 				return true;
 			}
 		}

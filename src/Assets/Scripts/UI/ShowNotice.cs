@@ -20,9 +20,7 @@ namespace Devildom {
 			float time = flag2 ? tipTime * 2 : tipTime;
 			t.DOFade(0, time);
 			transform.DOLocalMoveY(transform.localPosition.y + riseY, time).OnComplete(() => {
-				if(this) {
-					Destroy(gameObject);
-				}
+				Destroy(gameObject);
 			});
 		}
 
