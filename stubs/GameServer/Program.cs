@@ -14,8 +14,8 @@ for (int i = 0; i < args.Length; i++) {
 		port = int.Parse(args[++i]);
 	} else if (args[i] == "--code" && i + 1 < args.Length) {
 		string[] p = args[++i].Split(':');
-		if (p.Length != 3 || p[0].Length == 0 || !int.TryParse(p[1], out int type) || !int.TryParse(p[2], out int num)) {
-			Console.Error.WriteLine("bad --code " + args[i] + " (want CODE:TYPE:AMOUNT)");
+		if (p.Length != 3 || p[0].Length == 0 || !int.TryParse(p[1], out int type) || (type != 1 && type != 2) || !int.TryParse(p[2], out int num)) {
+			Console.Error.WriteLine("bad --code " + args[i] + " (want CODE:TYPE:AMOUNT, TYPE 1 gold or 2 diamonds)");
 			return 2;
 		}
 		codes[p[0]] = (type, num);
@@ -100,8 +100,7 @@ app.MapGet("/api/activecode", (HttpRequest req) => {
 		if (!usedCodes.Add(code)) {
 			return Results.Json(new { status = false, code = 502 });
 		}
-		string giftName = gift.type == 1 ? "gold" : gift.type == 2 ? "diamonds" : "gift";
-		return Results.Json(new { status = true, data = new { num = gift.num, gift_type = gift.type, gift_name = giftName, gift_no = code } });
+		return Results.Json(new { status = true, data = new { num = gift.num, gift_type = gift.type, gift_name = gift.type == 1 ? "gold" : "diamonds", gift_no = code } });
 	}
 });
 

@@ -5,19 +5,16 @@ namespace GSDKUnityLib.Pay.CheckOrder
 	public enum ECheckOrderResultStatus
 	{
 		SUCCESS = 0,
-		FAILED = 1,
-		NOT_PAID = 2,
-		NETWORK_ERROR = 3
+		NOT_PAID = 2
 	}
 
+	// Made and filled by the stand-in only; the game reads it.
 	public class CheckOrderResultInfo
 	{
-		public ECheckOrderResultStatus Status { get; set; }
-		public string Order { get; set; }
+		public ECheckOrderResultStatus Status { get; internal set; }
+		public string Order { get; internal set; }
 
-		public CheckOrderResultInfo() {
-			Status = ECheckOrderResultStatus.FAILED;
-			Order = string.Empty;
+		internal CheckOrderResultInfo() {
 		}
 	}
 }

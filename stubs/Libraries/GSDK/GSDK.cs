@@ -53,9 +53,8 @@ namespace GSDKUnityLib
 			return false;
 		}
 
-		// The game calls Initialize(null). A callback, when given, is told true on the next frame.
+		// The game calls Initialize(null); there is nothing to set up.
 		public void Initialize(Action<bool> onInitialized) {
-			if (onInitialized != null) GSDKRunner.Post(delegate { onInitialized(true); });
 		}
 
 		Action<string> returnCheckOrder;
@@ -71,9 +70,8 @@ namespace GSDKUnityLib
 			result.OrderIDStr = NewOrderId();
 			Action<string> report = returnCheckOrder;
 			if (report != null) GSDKRunner.Post(delegate { report(result.OrderIDStr); });
-			Debug.Log("[GSDK stand-in] pay " + (payInfo == null ? "?" : payInfo.PropID) + " -> " + result.Status
-				+ " order " + result.OrderIDStr);
-			if (callback != null) GSDKRunner.Post(delegate { callback(result); });
+			Debug.Log("[GSDK stand-in] pay " + payInfo.PropID + " -> " + result.Status + " order " + result.OrderIDStr);
+			GSDKRunner.Post(delegate { callback(result); });
 		}
 
 		public void StartCheckOrderAsync(string orderId, Action<CheckOrderResultInfo> callback) {
@@ -81,7 +79,7 @@ namespace GSDKUnityLib
 			result.Order = orderId;
 			result.Status = PaidForTests ? ECheckOrderResultStatus.SUCCESS : ECheckOrderResultStatus.NOT_PAID;
 			Debug.Log("[GSDK stand-in] check order " + orderId + " -> " + result.Status);
-			if (callback != null) GSDKRunner.Post(delegate { callback(result); });
+			GSDKRunner.Post(delegate { callback(result); });
 		}
 
 		// "Currency" tells the game to show prices in yuan (fen / 100).

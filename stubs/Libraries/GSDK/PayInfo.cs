@@ -24,10 +24,5 @@ namespace GSDKUnityLib.Pay
 	{
 		public string OrderIDStr { get; set; }
 		public EPayResultStatus Status { get; set; }
-
-		public PayResultInfo() {
-			OrderIDStr = string.Empty;
-			Status = EPayResultStatus.FAILED;
-		}
 	}
 }

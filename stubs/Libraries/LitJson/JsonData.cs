@@ -8,7 +8,7 @@ using System.Text.Json;
 
 namespace LitJson
 {
-	internal enum JsonKind { None, Object, Array, String, Int, Long, Double, Boolean }
+	internal enum JsonKind { None, Object, Array, String, Integer, Double, Boolean }
 
 	// A JSON value: object (ordered keys), array, string, number or boolean.
 	// A JSON null inside an object or array is held as a C# null, as LitJson does.
@@ -19,18 +19,17 @@ namespace LitJson
 		internal Dictionary<string, int> index;                   // Object: key -> position in members
 		internal List<JsonData> items;                            // Array
 		internal string str;
-		internal long num;                                        // Int and Long
+		internal long num;                                        // Integer
 		internal double dbl;
 		internal bool boolean;
 
 		public JsonData() {
 		}
 
-		public JsonData(bool value) { kind = JsonKind.Boolean; boolean = value; }
-		public JsonData(int value) { kind = JsonKind.Int; num = value; }
-		public JsonData(long value) { kind = JsonKind.Long; num = value; }
-		public JsonData(double value) { kind = JsonKind.Double; dbl = value; }
-		public JsonData(string value) { kind = JsonKind.String; str = value; }
+		internal JsonData(bool value) { kind = JsonKind.Boolean; boolean = value; }
+		internal JsonData(long value) { kind = JsonKind.Integer; num = value; }
+		internal JsonData(double value) { kind = JsonKind.Double; dbl = value; }
+		internal JsonData(string value) { kind = JsonKind.String; str = value; }
 
 		// ---- shape ----
 
@@ -74,7 +73,6 @@ namespace LitJson
 			get {
 				if (kind == JsonKind.Object) return members.Count;
 				if (kind == JsonKind.Array) return items.Count;
-				if (kind == JsonKind.None) return 0;
 				throw new InvalidOperationException("Instance of JsonData is not a collection");
 			}
 		}
@@ -103,29 +101,17 @@ namespace LitJson
 			}
 		}
 
-		// Element of an array (or the n-th member of an object, as LitJson allows).
+		// Element of an array.
 		public JsonData this[int i] {
 			get {
-				if (kind == JsonKind.Object) return members[i].Value;
 				EnsureArray();
 				return items[i];
-			}
-			set {
-				if (kind == JsonKind.Object) {
-					members[i] = new KeyValuePair<string, JsonData>(members[i].Key, value);
-					return;
-				}
-				EnsureArray();
-				items[i] = value;
 			}
 		}
 
 		// ---- conversions ----
 
-		public static implicit operator JsonData(bool data) { return new JsonData(data); }
 		public static implicit operator JsonData(int data) { return new JsonData(data); }
-		public static implicit operator JsonData(long data) { return new JsonData(data); }
-		public static implicit operator JsonData(double data) { return new JsonData(data); }
 		public static implicit operator JsonData(string data) { return new JsonData(data); }
 
 		public static explicit operator bool(JsonData data) {
@@ -134,32 +120,11 @@ namespace LitJson
 			return data.boolean;
 		}
 
-		// Accepts an int, a long in int range, or a double with an integral value.
+		// Accepts an integer in int range.
 		public static explicit operator int(JsonData data) {
-			if (data != null) {
-				if ((data.kind == JsonKind.Int || data.kind == JsonKind.Long) && data.num >= int.MinValue && data.num <= int.MaxValue)
-					return (int)data.num;
-				if (data.kind == JsonKind.Double && Math.Floor(data.dbl) == data.dbl && data.dbl >= int.MinValue && data.dbl <= int.MaxValue)
-					return (int)data.dbl;
-			}
-			throw new InvalidCastException("Instance of JsonData doesn't hold an int");
-		}
-
-		public static explicit operator long(JsonData data) {
-			if (data != null) {
-				if (data.kind == JsonKind.Int || data.kind == JsonKind.Long) return data.num;
-				if (data.kind == JsonKind.Double && Math.Floor(data.dbl) == data.dbl && data.dbl >= long.MinValue && data.dbl <= long.MaxValue)
-					return (long)data.dbl;
-			}
-			throw new InvalidCastException("Instance of JsonData doesn't hold a long");
-		}
-
-		public static explicit operator double(JsonData data) {
-			if (data != null) {
-				if (data.kind == JsonKind.Double) return data.dbl;
-				if (data.kind == JsonKind.Int || data.kind == JsonKind.Long) return data.num;
-			}
-			throw new InvalidCastException("Instance of JsonData doesn't hold a double");
+			if (data == null || data.kind != JsonKind.Integer || data.num < int.MinValue || data.num > int.MaxValue)
+				throw new InvalidCastException("Instance of JsonData doesn't hold an int");
+			return (int)data.num;
 		}
 
 		public static explicit operator string(JsonData data) {
@@ -176,8 +141,7 @@ namespace LitJson
 		public override string ToString() {
 			switch (kind) {
 				case JsonKind.String: return str;
-				case JsonKind.Int:
-				case JsonKind.Long: return num.ToString(CultureInfo.InvariantCulture);
+				case JsonKind.Integer: return num.ToString(CultureInfo.InvariantCulture);
 				case JsonKind.Double: return dbl.ToString("R", CultureInfo.InvariantCulture);
 				case JsonKind.Boolean: return boolean.ToString();
 				case JsonKind.Object: return "JsonData object";
@@ -203,8 +167,7 @@ namespace LitJson
 			}
 			switch (d.kind) {
 				case JsonKind.String: w.WriteStringValue(d.str); break;
-				case JsonKind.Int:
-				case JsonKind.Long: w.WriteNumberValue(d.num); break;
+				case JsonKind.Integer: w.WriteNumberValue(d.num); break;
 				case JsonKind.Double: w.WriteNumberValue(d.dbl); break;
 				case JsonKind.Boolean: w.WriteBooleanValue(d.boolean); break;
 				case JsonKind.Array:
@@ -245,9 +208,7 @@ namespace LitJson
 				}
 				case JsonValueKind.String: return new JsonData(e.GetString());
 				case JsonValueKind.Number: {
-					int i;
 					long l;
-					if (e.TryGetInt32(out i)) return new JsonData(i);
 					if (e.TryGetInt64(out l)) return new JsonData(l);
 					return new JsonData(e.GetDouble());
 				}

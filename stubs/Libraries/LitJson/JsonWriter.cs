@@ -27,9 +27,6 @@ namespace LitJson
 			else writer.WriteStringValue(value);
 		}
 		public void Write(int value) { writer.WriteNumberValue(value); }
-		public void Write(long value) { writer.WriteNumberValue(value); }
-		public void Write(double value) { writer.WriteNumberValue(value); }
-		public void Write(bool value) { writer.WriteBooleanValue(value); }
 
 		public override string ToString() {
 			writer.Flush();

@@ -14,23 +14,13 @@ public class SQLiteDB
 
 	// The name is only a label in SQLiteKit; the data comes from the stream.
 	// Copies the whole stream, from offset 0 whatever its position, to a temporary file and opens that file.
-	// The game writes the bytes into a MemoryStream and passes it without rewinding.
+	// The game writes the bytes into a MemoryStream and passes it without rewinding; that is the one kind taken here.
 	public void OpenStream(string name, Stream stream) {
-		if (stream == null) throw new ArgumentNullException("stream");
+		MemoryStream ms = stream as MemoryStream;
+		if (ms == null) throw new ArgumentException("SQLiteDB.OpenStream stand-in takes a MemoryStream", "stream");
 		Close();
 		string path = Path.Combine(Path.GetTempPath(), "sqlitekit-" + Guid.NewGuid().ToString("N") + ".db");
-		MemoryStream ms = stream as MemoryStream;
-		if (ms != null) {
-			File.WriteAllBytes(path, ms.ToArray());
-		} else {
-			if (!stream.CanSeek) throw new ArgumentException("SQLiteDB.OpenStream needs a seekable stream", "stream");
-			long keep = stream.Position;
-			stream.Position = 0;
-			using (FileStream fs = new FileStream(path, FileMode.CreateNew, FileAccess.Write)) {
-				stream.CopyTo(fs);
-			}
-			stream.Position = keep;
-		}
+		File.WriteAllBytes(path, ms.ToArray());
 		tempPath = path;
 		SqliteConnectionStringBuilder csb = new SqliteConnectionStringBuilder {
 			DataSource = path,

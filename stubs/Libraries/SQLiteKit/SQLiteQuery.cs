@@ -1,6 +1,5 @@
 // Stand-in for the SQLiteKit Unity plugin's SQLiteQuery (library stand-in on Microsoft.Data.Sqlite, not the real SQLiteKit).
 using System;
-using System.Globalization;
 using Microsoft.Data.Sqlite;
 
 // Global namespace on purpose: the game uses SQLiteDB and SQLiteQuery with no using directive.
@@ -26,25 +25,19 @@ public class SQLiteQuery
 
 	// Value of the named column in the current row as text; NULL gives "".
 	public string GetString(string column) {
-		object v = Value(column);
-		if (v == null) return string.Empty;
-		if (v is byte[]) return System.Text.Encoding.UTF8.GetString((byte[])v);
-		return Convert.ToString(v, CultureInfo.InvariantCulture);
+		int i = Column(column);
+		return reader.IsDBNull(i) ? string.Empty : reader.GetString(i);
 	}
 
 	// Value of the named column in the current row as an int; NULL gives 0.
 	public int GetInteger(string column) {
-		object v = Value(column);
-		if (v == null) return 0;
-		if (v is string) return int.Parse((string)v, CultureInfo.InvariantCulture);
-		return Convert.ToInt32(v, CultureInfo.InvariantCulture);
+		int i = Column(column);
+		return reader.IsDBNull(i) ? 0 : reader.GetInt32(i);
 	}
 
-	object Value(string column) {
+	int Column(string column) {
 		if (reader == null) throw new InvalidOperationException("SQLiteQuery: call Step() before reading a column");
-		int i = reader.GetOrdinal(column);
-		if (reader.IsDBNull(i)) return null;
-		return reader.GetValue(i);
+		return reader.GetOrdinal(column);
 	}
 
 	// Frees the statement. Harmless when called again.
