@@ -18,7 +18,6 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<Object> pendingDestroy = new List<Object>();
 		static double fixedAccum;
-		internal static string pendingScene;
 
 		internal enum Wait { Frame, Seconds, Fixed, EndOfFrame, Custom, Coroutine }
 
@@ -27,7 +26,6 @@ namespace UnityEngine
 			public MonoBehaviour target;
 			public string name;
 			public double due;
-			public float repeat;
 			public bool cancelled;
 		}
 
@@ -35,7 +33,7 @@ namespace UnityEngine
 
 		sealed class Messages
 		{
-			public MethodInfo Awake, OnEnable, OnDisable, Start, Update, FixedUpdate, OnDestroy;
+			public MethodInfo Awake, OnEnable, OnDisable, Start, Update, FixedUpdate;
 		}
 
 		static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
@@ -60,8 +58,7 @@ namespace UnityEngine
 			if (!messageCache.TryGetValue(t, out m)) {
 				m = new Messages {
 					Awake = FindMethod(t, "Awake"), OnEnable = FindMethod(t, "OnEnable"), OnDisable = FindMethod(t, "OnDisable"),
-					Start = FindMethod(t, "Start"), Update = FindMethod(t, "Update"), FixedUpdate = FindMethod(t, "FixedUpdate"),
-					OnDestroy = FindMethod(t, "OnDestroy")
+					Start = FindMethod(t, "Start"), Update = FindMethod(t, "Update"), FixedUpdate = FindMethod(t, "FixedUpdate")
 				};
 				messageCache[t] = m;
 			}
@@ -69,17 +66,7 @@ namespace UnityEngine
 		}
 
 		static void Send(Component c, MethodInfo mi) {
-			if (mi == null) return;
-			try {
-				object r = mi.Invoke(c, null);
-				IEnumerator e = r as IEnumerator;
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (e != null && mb != null) StartCoroutine(mb, e);
-			} catch (TargetInvocationException ex) {
-				Debug.LogError(Describe(ex.InnerException ?? ex, c.GetType().Name + "." + mi.Name));
-			} catch (Exception ex) {
-				Debug.LogError(Describe(ex, c.GetType().Name + "." + mi.Name));
-			}
+			if (mi != null) Call(delegate { mi.Invoke(c, null); }, c.GetType().Name + "." + mi.Name);
 		}
 
 		internal static void Call(Action a, string where) {
@@ -114,21 +101,12 @@ namespace UnityEngine
 		}
 
 		internal static Component AddComponent(GameObject go, Type type, bool fillArt) {
-			return AddComponent(go, type, fillArt, true);
-		}
-
-		internal static Component AddComponent(GameObject go, Type type, bool fillArt, bool requirements) {
 			if (go == null || go._destroyed) return null;
 			if (type == typeof(Transform) || type == typeof(RectTransform)) return go._transform;
 			if (type == typeof(Renderer)) type = typeof(SpriteRenderer);	// a 2D game: the renderer made for a lookup is a sprite renderer
 			if (!CanCreate(type)) {
 				Debug.LogError("AddComponent: cannot add " + type.Name + " to " + go.name + " (not a concrete Component)");
 				return null;
-			}
-			if (requirements) {
-				foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-					if (rc.m_Type0 != null && go.FindComponent(rc.m_Type0) == null && CanCreate(rc.m_Type0)) AddComponent(go, rc.m_Type0, fillArt, true);
-				}
 			}
 			Component c;
 			try {
@@ -144,43 +122,44 @@ namespace UnityEngine
 			if (m.Start != null || m.Update != null || m.FixedUpdate != null) {
 				c._update = MakeAction(c, m.Update);
 				c._fixedUpdate = MakeAction(c, m.FixedUpdate);
-				c._registered = true;
 				ticking.Add(c);
 			}
-			if (suspend == 0 && go.activeInHierarchy) {
-				c._awoken = true;
-				Send(c, m.Awake);
-				Behaviour b = c as Behaviour;
-				if (b != null && !b._destroyed && b._enabled && !b._enabledState && go.activeInHierarchy) {
-					b._enabledState = true;
-					Send(b, m.OnEnable);
-				}
-			}
+			if (suspend == 0 && go.activeInHierarchy) Wake(c, go);
 			return c;
 		}
 
 		static Action MakeAction(Component c, MethodInfo mi) {
-			if (mi == null) return null;
-			if (mi.ReturnType == typeof(void)) return (Action)mi.CreateDelegate(typeof(Action), c);
-			return delegate { mi.Invoke(c, null); };
+			return mi == null ? null : (Action)mi.CreateDelegate(typeof(Action), c);
+		}
+
+		// Awake (first time), then OnEnable if enabled; false when Awake left the object inactive.
+		static bool Wake(Component c, GameObject go) {
+			Messages m = MessagesOf(c.GetType());
+			if (!c._awoken) {
+				c._awoken = true;
+				Send(c, m.Awake);
+			}
+			if (!go.activeInHierarchy) return false;
+			Behaviour b = c as Behaviour;
+			if (b != null && !b._destroyed && b._enabled && !b._enabledState) {
+				b._enabledState = true;
+				Send(b, m.OnEnable);
+			}
+			return true;
+		}
+
+		// OnDisable if OnEnable was sent.
+		static void Disable(Behaviour b) {
+			if (b == null || !b._enabledState) return;
+			b._enabledState = false;
+			Send(b, MessagesOf(b.GetType()).OnDisable);
 		}
 
 		// The object just became active in the hierarchy: Awake (first time) then OnEnable per component, then the children.
 		internal static void ActivateTree(GameObject go) {
 			foreach (Component c in go._components.ToArray()) {
 				if (c._destroyed) continue;
-				if (!go.activeInHierarchy) return;
-				Messages m = MessagesOf(c.GetType());
-				if (!c._awoken) {
-					c._awoken = true;
-					Send(c, m.Awake);
-				}
-				if (!go.activeInHierarchy) return;
-				Behaviour b = c as Behaviour;
-				if (b != null && !b._destroyed && b._enabled && !b._enabledState) {
-					b._enabledState = true;
-					Send(b, m.OnEnable);
-				}
+				if (!go.activeInHierarchy || !Wake(c, go)) return;
 			}
 			foreach (Transform ch in go._transform._children.ToArray()) {
 				if (!go.activeInHierarchy) return;
@@ -191,11 +170,7 @@ namespace UnityEngine
 		// The object just became inactive in the hierarchy: OnDisable, and its coroutines stop (Invokes go on).
 		internal static void DeactivateTree(GameObject go) {
 			foreach (Component c in go._components.ToArray()) {
-				Behaviour b = c as Behaviour;
-				if (b != null && b._enabledState) {
-					b._enabledState = false;
-					Send(b, MessagesOf(c.GetType()).OnDisable);
-				}
+				Disable(c as Behaviour);
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb != null) mb.StopAllCoroutines();
 			}
@@ -209,9 +184,8 @@ namespace UnityEngine
 			if (b._enabled && !b._enabledState) {
 				b._enabledState = true;
 				Send(b, MessagesOf(b.GetType()).OnEnable);
-			} else if (!b._enabled && b._enabledState) {
-				b._enabledState = false;
-				Send(b, MessagesOf(b.GetType()).OnDisable);
+			} else if (!b._enabled) {
+				Disable(b);
 			}
 		}
 
@@ -229,12 +203,9 @@ namespace UnityEngine
 			return g._transform;
 		}
 
-		internal static IEnumerable<GameObject> AllObjects(bool includeHidden) {
+		internal static IEnumerable<GameObject> AllObjects() {
 			List<GameObject> list = new List<GameObject>();
-			foreach (Transform r in roots.ToArray()) {
-				if (!includeHidden && (r._go.hideFlags & HideFlags.HideInHierarchy) != 0) continue;
-				Collect(r, list);
-			}
+			foreach (Transform r in roots.ToArray()) Collect(r, list);
 			return list;
 		}
 
@@ -305,7 +276,6 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			if (go != null) {
 				if (go.activeInHierarchy) DeactivateTree(go);
-				SendDestroy(go._transform);
 				MarkDestroyed(go._transform);
 				go._transform.Detach();
 				return;
@@ -316,25 +286,12 @@ namespace UnityEngine
 			}
 			Component c = obj as Component;
 			if (c != null) {
-				Behaviour b = c as Behaviour;
-				if (b != null && b._enabledState) {
-					b._enabledState = false;
-					Send(b, MessagesOf(c.GetType()).OnDisable);
-				}
-				if (c._awoken) Send(c, MessagesOf(c.GetType()).OnDestroy);
+				Disable(c as Behaviour);
 				MarkComponent(c);
 				if (c._go != null) c._go._components.Remove(c);
 				return;
 			}
 			obj._destroyed = true;
-		}
-
-		static void SendDestroy(Transform t) {
-			if (t._destroyed) return;
-			foreach (Component c in t._go._components.ToArray()) {
-				if (c._awoken && !c._destroyed) Send(c, MessagesOf(c.GetType()).OnDestroy);
-			}
-			foreach (Transform ch in t._children.ToArray()) SendDestroy(ch);
 		}
 
 		static void MarkDestroyed(Transform t) {
@@ -348,7 +305,7 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) {
 				mb.StopAllCoroutines();
-				CancelInvoke(mb, null);
+				CancelInvoke(mb);
 			}
 		}
 
@@ -362,52 +319,39 @@ namespace UnityEngine
 
 		// ---------- instantiate ----------
 
-		internal static Object Instantiate(Object original, Transform parent, bool withParent) {
+		// The game instantiates GameObjects only.
+		internal static Object Instantiate(Object original, Transform parent) {
 			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (Object.IsNull(parent)) parent = null;
-			GameObject src = original as GameObject;
-			if (src == null && original is Component) src = ((Component)original)._go;
-			if (src == null) {
-				Object copy = original.ShallowCopy();
-				copy._name = original._name + "(Clone)";
-				return copy;
-			}
+			GameObject src = (GameObject)original;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject root;
 			suspend++;
 			try {
-				root = CloneTree(src, withParent ? parent : null, map, pairs);
+				root = CloneTree(src, parent, map, pairs);
 				root._name = src._name + "(Clone)";
-				if (!withParent || parent == null) {
-					if (src._transform._parent != null) root._transform._localPosition = src._transform.position;
-				}
+				if (parent == null && src._transform._parent != null) root._transform._localPosition = src._transform.position;
 				foreach (KeyValuePair<Component, Component> p in pairs) CopyFields(p.Key, p.Value, map);
 			} finally {
 				suspend--;
 			}
 			if (suspend == 0 && root.activeInHierarchy) ActivateTree(root);
-			if (original is GameObject) return root;
-			Object mapped;
-			return map.TryGetValue(original, out mapped) ? mapped : null;
+			return root;
 		}
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs) {
 			GameObject go = new GameObject(src._name, parent, false);
 			go._activeSelf = src._activeSelf;
-			go.tag = src.tag;
-			go.layer = src.layer;
-			go.hideFlags = src.hideFlags;
 			RectTransform st = src._transform, dt = go._transform;
 			dt._localPosition = st._localPosition;
 			dt._localScale = st._localScale;
-			dt._localEuler = st._localEuler;
 			dt._sizeDelta = st._sizeDelta;
 			map[src] = go;
 			map[st] = dt;
 			foreach (Component c in src._components.ToArray()) {
 				if (c is Transform || c._destroyed) continue;
-				Component d = AddComponent(go, c.GetType(), false, false);
+				Component d = AddComponent(go, c.GetType(), false);
 				if (d == null) continue;
 				map[c] = d;
 				pairs.Add(new KeyValuePair<Component, Component>(c, d));
@@ -579,27 +523,20 @@ namespace UnityEngine
 
 		// ---------- invoke ----------
 
-		internal static void AddInvoke(MonoBehaviour target, string name, float time, float repeat) {
+		internal static void AddInvoke(MonoBehaviour target, string name, float time) {
 			if (target == null || name == null) return;
 			if (FindMethod(target.GetType(), name) == null) {
 				Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + name + " couldn't be called.");
 				return;
 			}
-			invokes.Add(new Invocation { target = target, name = name, due = Time._time + Math.Max(0f, time), repeat = repeat });
+			invokes.Add(new Invocation { target = target, name = name, due = Time._time + Math.Max(0f, time) });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour target, string name) {
+		internal static void CancelInvoke(MonoBehaviour target) {
 			foreach (Invocation i in invokes) {
-				if (ReferenceEquals(i.target, target) && (name == null || i.name == name)) i.cancelled = true;
+				if (ReferenceEquals(i.target, target)) i.cancelled = true;
 			}
 			invokes.RemoveAll(i => i.cancelled);
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string name) {
-			foreach (Invocation i in invokes) {
-				if (!i.cancelled && ReferenceEquals(i.target, target) && (name == null || i.name == name)) return true;
-			}
-			return false;
 		}
 
 		static void RunInvokes() {
@@ -612,8 +549,7 @@ namespace UnityEngine
 					continue;
 				}
 				if (Time._time + 1e-6 < i.due) continue;
-				if (i.repeat > 0f) i.due += i.repeat;
-				else i.cancelled = true;
+				i.cancelled = true;
 				MethodInfo mi = FindMethod(i.target.GetType(), i.name);
 				MonoBehaviour target = i.target;
 				Call(delegate { mi.Invoke(target, null); }, target.GetType().Name + "." + i.name + " (Invoke)");
@@ -657,7 +593,6 @@ namespace UnityEngine
 					fixedAccum -= Time.Step;
 					steps++;
 					Time._deltaTime = Time.Step;
-					Time._fixedTime += Time.Step;
 					foreach (Component c in ticking.ToArray()) {
 						if (c._fixedUpdate != null && Ready(c)) Call(c._fixedUpdate, c.GetType().Name + ".FixedUpdate");
 					}
@@ -676,16 +611,11 @@ namespace UnityEngine
 			Animation.AdvanceAll(Time._deltaTime);
 			Resume(false, true);
 			ProcessDestroys();
-			if (pendingScene != null) {
-				string s = pendingScene;
-				pendingScene = null;
-				SceneLoader.Reload(s);
-			}
 			Input.ClearEdges();
 		}
 
 		// Destroys everything without messages.
-		internal static void Clear() {
+		internal static void Reset() {
 			foreach (Transform r in roots.ToArray()) MarkDestroyed(r);
 			roots.Clear();
 			ticking.Clear();
@@ -694,12 +624,7 @@ namespace UnityEngine
 			invokes.Clear();
 			pendingDestroy.Clear();
 			Animation.playing.Clear();
-			pendingScene = null;
 			suspend = 0;
-		}
-
-		internal static void Reset() {
-			Clear();
 			fixedAccum = 0;
 			Time.Reset();
 			Input.Reset();

@@ -10,13 +10,8 @@ namespace UnityEngine
 		internal readonly List<Component> _components = new List<Component>();
 		internal bool _activeSelf = true;
 		internal bool _asset;	// root of a loaded prefab (template, never in the scene, never awoken)
-		public string tag = "Untagged";
-		public int layer;
 
 		// A new active object at the scene root.
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) : this(name, null, false) {
 		}
 
@@ -69,10 +64,6 @@ namespace UnityEngine
 			else if (was && !now) Engine.DeactivateTree(this);
 		}
 
-		public bool CompareTag(string t) {
-			return tag == t;
-		}
-
 		internal Component FindComponent(Type type) {
 			for (int i = 0; i < _components.Count; i++) {
 				Component c = _components[i];
@@ -83,13 +74,9 @@ namespace UnityEngine
 
 		// Existing component assignable to T; if none and T is a concrete Component type, one is added.
 		public T GetComponent<T>() {
-			return (T)(object)GetComponent(typeof(T));
-		}
-
-		public Component GetComponent(Type type) {
-			Component c = FindComponent(type);
-			if (c == null && !_destroyed && Engine.CanCreate(type)) c = Engine.AddComponent(this, type, true);
-			return c;
+			Component c = FindComponent(typeof(T));
+			if (c == null && !_destroyed && Engine.CanCreate(typeof(T))) c = Engine.AddComponent(this, typeof(T), true);
+			return (T)(object)c;
 		}
 
 		public T[] GetComponents<T>() {
@@ -149,30 +136,8 @@ namespace UnityEngine
 			return (T)Engine.AddComponent(this, typeof(T), true);
 		}
 
-		public Component AddComponent(Type type) {
-			return Engine.AddComponent(this, type, true);
-		}
-
-		// Active objects only (by name, or a slash path from a root); when nothing is found a blank active root object of that name is created.
+		// Active objects only (by name); when nothing is found a blank active root object of that name is created.
 		public static GameObject Find(string name) {
-			if (name == null) return null;
-			if (name.IndexOf('/') >= 0) {
-				string[] parts = name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-				if (parts.Length == 0) return null;
-				foreach (Transform r in Engine.roots.ToArray()) {
-					if (r._destroyed || r._go.name != parts[0] || !r._go._activeSelf) continue;
-					Transform t = r;
-					for (int i = 1; i < parts.Length && t != null; i++) {
-						Transform next = null;
-						foreach (Transform ch in t._children) {
-							if (!ch._destroyed && ch._go._activeSelf && ch._go.name == parts[i]) { next = ch; break; }
-						}
-						t = next;
-					}
-					if (t != null) return t._go;
-				}
-				return null;
-			}
 			foreach (Transform r in Engine.roots.ToArray()) {
 				GameObject g = FindActive(r, name);
 				if (g != null) return g;

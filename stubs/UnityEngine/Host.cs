@@ -20,26 +20,19 @@ namespace UnityEngine
 		// Every sound started (AudioSource.Play/PlayOneShot): the clip name here, the line "[sound] <name>" through OnSound.
 		public static List<string> Sounds = new List<string>();
 		public static event Action<string> OnSound;
-		// Raised at the end of Reset (other stand-ins drop their own state here).
-		public static event Action OnReset;
 		// Set by Application.Quit.
 		public static bool QuitRequested;
-		public static int FrameCount;
 
 		static readonly object logGate = new object();
 
 		// Destroys everything (no messages) and resets time, timeScale (1), input, coroutines, invokes, the PlayerPrefs cache and the Resources cache.
 		public static void Reset() {
 			Engine.Reset();
-			EventSystem.current = null;
 			lock (logGate) {
 				if (Logs != null) Logs.Clear();
 			}
 			Sounds.Clear();
 			QuitRequested = false;
-			FrameCount = 0;
-			Action r = OnReset;
-			if (r != null) r();
 		}
 
 		public static void Seed(int seed) {
@@ -55,7 +48,6 @@ namespace UnityEngine
 		// coroutines (null/WaitForSeconds/WWW) and Invokes, Update, Animation clips, WaitForEndOfFrame, deferred Destroy.
 		public static void Frame() {
 			Engine.Frame();
-			FrameCount = Time._frameCount;
 		}
 
 		public static void Frames(int n) {
@@ -140,9 +132,9 @@ namespace UnityEngine
 			return list;
 		}
 
-		// Every live scene object (roots and descendants), depth-first; objects flagged HideFlags.HideInHierarchy are left out.
+		// Every live scene object (roots and descendants), depth-first.
 		public static IEnumerable<GameObject> All() {
-			return Engine.AllObjects(false);
+			return Engine.AllObjects();
 		}
 
 		public static string PathOf(Transform t) {

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.MonoBehaviour, Coroutine and yield instructions (engine stand-in, not the real engine).
 // Messages (Awake, OnEnable, Start, Update, ...) are NOT declared here: the engine finds them by reflection on the runtime type.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -27,23 +26,11 @@ namespace UnityEngine
 
 		// Calls the parameterless method (any access) of that name after `time` seconds of scaled time.
 		public void Invoke(string methodName, float time) {
-			Engine.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) {
-			Engine.AddInvoke(this, methodName, time, repeatRate);
+			Engine.AddInvoke(this, methodName, time);
 		}
 
 		public void CancelInvoke() {
-			Engine.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName) {
-			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName) {
-			return Engine.IsInvoking(this, methodName);
+			Engine.CancelInvoke(this);
 		}
 
 		public static void print(object message) {
@@ -51,12 +38,8 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
 	// Handle of a running coroutine (can itself be yielded: the caller resumes when it has finished).
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal readonly List<IEnumerator> stack = new List<IEnumerator>();
@@ -77,17 +60,17 @@ namespace UnityEngine
 	}
 
 	// Waits in scaled time.
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
+	public sealed class WaitForFixedUpdate
 	{
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 
@@ -97,27 +80,6 @@ namespace UnityEngine
 		public abstract bool keepWaiting { get; }
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
-
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly double until;
-		public WaitForSecondsRealtime(float time) { until = Time._unscaledTime + time; }
-		public override bool keepWaiting { get { return Time._unscaledTime < until - 1e-6; } }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
+		public void Reset() { }
 	}
 }

@@ -1,12 +1,8 @@
 // Stand-in for Unity's UnityEngine.Object, Component, Behaviour and the inspector attributes (engine stand-in, not the real engine).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	// Base of every engine object. A destroyed object compares equal to null and converts to false ("fake null").
 	public class Object
 	{
@@ -16,12 +12,6 @@ namespace UnityEngine
 		public virtual string name {
 			get { return _name; }
 			set { _name = value ?? ""; }
-		}
-
-		public HideFlags hideFlags { get; set; }
-
-		internal Object ShallowCopy() {
-			return (Object)MemberwiseClone();
 		}
 
 		internal static bool IsNull(Object o) {
@@ -50,14 +40,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public int GetInstanceID() {
-			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		}
-
-		public override string ToString() {
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		// Deferred to the end of the current frame (GameObject or Component).
 		public static void Destroy(Object obj) {
 			Engine.DestroyDeferred(obj);
@@ -67,36 +49,13 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		public static void DontDestroyOnLoad(Object obj) {
-		}
-
 		// Deep copy of the object tree with its components' field values; references inside the tree point into the copy.
 		public static T Instantiate<T>(T original) where T : Object {
-			return (T)Engine.Instantiate(original, null, false);
+			return (T)Engine.Instantiate(original, null);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object {
-			return (T)Engine.Instantiate(original, parent, true);
-		}
-
-		public static T FindObjectOfType<T>() where T : Object {
-			foreach (GameObject g in Engine.AllObjects(true)) {
-				if (typeof(T) == typeof(GameObject)) return g as T;
-				foreach (Component c in g._components) {
-					if (c is T && !c._destroyed) return (T)(Object)c;
-				}
-			}
-			return null;
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object {
-			List<T> list = new List<T>();
-			foreach (GameObject g in Engine.AllObjects(true)) {
-				foreach (Component c in g._components) {
-					if (c is T && !c._destroyed) list.Add((T)(Object)c);
-				}
-			}
-			return list.ToArray();
+			return (T)Engine.Instantiate(original, parent);
 		}
 	}
 
@@ -104,12 +63,11 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject _go;
-		internal bool _awoken, _started, _registered;
+		internal bool _awoken, _started;
 		internal Action _update, _fixedUpdate;
 
 		public override string name {
 			get { return _go != null ? _go.name : _name; }
-			set { if (_go != null) _go.name = value; else _name = value ?? ""; }
 		}
 
 		public GameObject gameObject {
@@ -120,17 +78,8 @@ namespace UnityEngine
 			get { return _go != null ? _go._transform : null; }
 		}
 
-		public string tag {
-			get { return _go != null ? _go.tag : "Untagged"; }
-			set { if (_go != null) _go.tag = value; }
-		}
-
 		public T GetComponent<T>() {
 			return _go != null ? _go.GetComponent<T>() : default(T);
-		}
-
-		public Component GetComponent(Type type) {
-			return _go != null ? _go.GetComponent(type) : null;
 		}
 
 		public T GetComponentInChildren<T>() {
@@ -147,10 +96,6 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() {
 			return _go != null ? _go.GetComponentInParent<T>() : default(T);
-		}
-
-		public bool CompareTag(string t) {
-			return tag == t;
 		}
 	}
 
@@ -179,11 +124,6 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
-	}
-
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute
 	{
@@ -194,34 +134,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class HeaderAttribute : PropertyAttribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-	public class SpaceAttribute : PropertyAttribute
-	{
-		public readonly float height;
-		public SpaceAttribute() { height = 8; }
-		public SpaceAttribute(float height) { this.height = height; }
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class DisallowMultipleComponent : Attribute
-	{
+		public HeaderAttribute(string header) { }
 	}
 }

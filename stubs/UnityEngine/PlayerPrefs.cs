@@ -89,14 +89,6 @@ namespace UnityEngine
 			lock (gate) { Ensure(); return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
 		}
 
-		public static void DeleteKey(string key) {
-			lock (gate) { Ensure(); ints.Remove(key); floats.Remove(key); strings.Remove(key); }
-		}
-
-		public static void DeleteAll() {
-			lock (gate) { Ensure(); ints.Clear(); floats.Clear(); strings.Clear(); }
-		}
-
 		public static void Save() {
 			lock (gate) {
 				Ensure();

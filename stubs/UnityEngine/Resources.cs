@@ -5,41 +5,26 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
-using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		internal byte[] _bytes = new byte[0];
 		internal string _text = "";
 
-		public TextAsset() {
-		}
-
-		public TextAsset(string text) {
-			_text = text ?? "";
-			_bytes = Encoding.UTF8.GetBytes(_text);
-		}
-
 		public string text { get { return _text; } }
-		public byte[] bytes { get { return _bytes; } }
-
-		public override string ToString() {
-			return _text;
-		}
 	}
 
-	// Load(path): TextAsset from <path>.txt/.json/.bytes (null when missing); GameObject from the prefab file <path>.json
-	// (an inactive template outside the scene, built once; a blank template when missing); a Component type = that
-	// component on the prefab root; Sprite/AudioClip/RuntimeAnimatorController/other assets = blank placeholder named by path.
+	// Load(path): TextAsset from <path>.txt/.json (null when missing; also the untyped Load); GameObject from the prefab file
+	// <path>.json (an inactive template outside the scene, built once; a blank template when missing);
+	// Sprite/AudioClip/RuntimeAnimatorController = blank placeholder named by path.
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-		static readonly string[] textExts = { ".txt", ".json", ".bytes", ".csv", ".xml" };
+		static readonly string[] textExts = { ".txt", ".json" };
 
-		internal static string Root {
+		static string Root {
 			get { return Host.ResourcesRoot ?? Path.Combine(AppContext.BaseDirectory, "Assets", "Resources"); }
 		}
 
@@ -48,12 +33,10 @@ namespace UnityEngine
 		}
 
 		public static Object Load(string path) {
-			return Load(path, typeof(Object));
+			return Load(path, typeof(TextAsset));
 		}
 
-		public static Object Load(string path, Type type) {
-			if (path == null) return null;
-			path = path.Replace('\\', '/').Trim('/');
+		static Object Load(string path, Type type) {
 			string key = type.FullName + "|" + path;
 			Object o;
 			if (cache.TryGetValue(key, out o) && !Object.IsNull(o)) return o;
@@ -66,64 +49,28 @@ namespace UnityEngine
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			if (type == typeof(TextAsset)) {
 				string f = FindFile(path, textExts);
-				return f == null ? null : ReadText(f, name);
+				if (f == null) return null;
+				TextAsset t = new TextAsset();
+				t._text = WWW.Decode(File.ReadAllBytes(f));
+				t._name = name;
+				return t;
 			}
 			if (type == typeof(GameObject)) {
-				string f = FindFile(path, new[] { ".json", ".prefab.json" });
-				GameObject g = f != null ? SceneLoader.LoadPrefab(f, name) : null;
+				string f = FindFile(path, new[] { ".json" });
+				GameObject g = f != null ? SceneLoader.LoadPrefab(f) : null;
 				if (g == null) g = new GameObject(name, null, true);
 				return g;
 			}
-			if (typeof(Component).IsAssignableFrom(type)) {
-				GameObject g = (GameObject)Load(path, typeof(GameObject));
-				return g.GetComponent(type);
-			}
-			if (type == typeof(Object)) {
-				string f = FindFile(path, textExts);
-				if (f == null) return null;
-				if (f.EndsWith(".json", StringComparison.OrdinalIgnoreCase) && SceneLoader.LooksLikePrefab(f)) return Load(path, typeof(GameObject));
-				return ReadText(f, name);
-			}
-			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract) return Engine.Placeholder(type, path);
-			return null;
+			return Engine.Placeholder(type, path);
 		}
 
-		static TextAsset ReadText(string file, string name) {
-			byte[] b = File.ReadAllBytes(file);
-			TextAsset t = new TextAsset();
-			t._bytes = b;
-			t._text = WWW.Decode(b);
-			t._name = name;
-			return t;
-		}
-
-		// The file for <path><ext> under the Resources root; names match exactly, else ignoring case (as Unity does).
-		internal static string FindFile(string path, string[] exts) {
+		// The file for <path><ext> under the Resources root.
+		static string FindFile(string path, string[] exts) {
 			foreach (string ext in exts) {
-				string exact = Path.Combine(Root, path + ext);
-				if (File.Exists(exact)) return exact;
-			}
-			string dir = Root;
-			string[] parts = path.Split('/');
-			for (int i = 0; i < parts.Length - 1; i++) {
-				if (!Directory.Exists(dir)) return null;
-				string next = null;
-				foreach (string d in Directory.GetDirectories(dir)) {
-					if (string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase)) { next = d; break; }
-				}
-				if (next == null) return null;
-				dir = next;
-			}
-			if (!Directory.Exists(dir)) return null;
-			foreach (string ext in exts) {
-				foreach (string f in Directory.GetFiles(dir)) {
-					if (string.Equals(Path.GetFileName(f), parts[parts.Length - 1] + ext, StringComparison.OrdinalIgnoreCase)) return f;
-				}
+				string f = Path.Combine(Root, path + ext);
+				if (File.Exists(f)) return f;
 			}
 			return null;
-		}
-
-		public static void UnloadUnusedAssets() {
 		}
 
 		internal static void ClearCache() {
@@ -135,7 +82,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
 
 	public static class Application
 	{
@@ -143,39 +90,21 @@ namespace UnityEngine
 			get { return Path.Combine(AppContext.BaseDirectory, "Assets", "StreamingAssets").TrimEnd('/', '\\'); }
 		}
 
-		public static string dataPath {
-			get { return Path.Combine(AppContext.BaseDirectory, "Assets"); }
-		}
-
-		public static string persistentDataPath {
-			get { return Path.GetFullPath(Host.SaveDir ?? "save"); }
-		}
-
 		// Android-like (a TV box), never the Windows editor.
 		public static RuntimePlatform platform {
 			get { return RuntimePlatform.Android; }
 		}
-
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static string version { get { return "1.0"; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 
 		// Saves PlayerPrefs (as Unity does on quit) and asks the host to stop.
 		public static void Quit() {
 			PlayerPrefs.Save();
 			Host.QuitRequested = true;
 		}
-
-		public static void OpenURL(string url) {
-			Debug.Log("OpenURL " + url);
-		}
 	}
 
-	// A file path (or file:// URL) is read at once in the constructor; http(s) is fetched with HttpClient in the background
+	// A file path is read at once in the constructor; http(s) is fetched with HttpClient in the background
 	// (HttpClient follows the http_proxy setting). As a yield instruction it resumes the coroutine when done.
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		static HttpClient client;
 		static readonly object gate = new object();
@@ -191,14 +120,9 @@ namespace UnityEngine
 				Task.Run(Fetch);
 				return;
 			}
-			string path = _url;
-			if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) {
-				path = path.Substring(7);
-				if (path.Length > 2 && path[0] == '/' && path[2] == ':') path = path.Substring(1);
-			}
 			try {
-				if (File.Exists(path)) _bytes = File.ReadAllBytes(path);
-				else _error = "Couldn't open file " + path;
+				if (File.Exists(_url)) _bytes = File.ReadAllBytes(_url);
+				else _error = "Couldn't open file " + _url;
 			} catch (Exception e) {
 				_error = e.Message;
 			}
@@ -236,15 +160,10 @@ namespace UnityEngine
 			return Encoding.UTF8.GetString(b, start, b.Length - start);
 		}
 
-		public string url { get { return _url; } }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
 		public byte[] bytes { get { return done ? _bytes : new byte[0]; } }
 		public string text { get { return done ? Decode(_bytes) : ""; } }
 		public string error { get { return done ? _error : null; } }
 		public override bool keepWaiting { get { return !done; } }
-
-		public void Dispose() {
-		}
 	}
 }

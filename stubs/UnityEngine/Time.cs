@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Time, Input, KeyCode and Debug (engine stand-in, not the real engine).
 // Time is simulated: one frame is 0.02 s * timeScale; inside FixedUpdate deltaTime is the fixed step 0.02.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,18 +9,10 @@ namespace UnityEngine
 		internal const float Step = 0.02f;
 		internal static float _deltaTime;
 		internal static float _timeScale = 1f;
-		internal static double _time, _unscaledTime, _fixedTime;
+		internal static double _time, _unscaledTime;
 		internal static int _frameCount;
 
 		public static float deltaTime { get { return _deltaTime; } }
-		public static float unscaledDeltaTime { get { return Step; } }
-		public static float fixedDeltaTime { get { return Step; } set { } }
-		public static float smoothDeltaTime { get { return _deltaTime; } }
-		public static float time { get { return (float)_time; } }
-		public static float unscaledTime { get { return (float)_unscaledTime; } }
-		public static float realtimeSinceStartup { get { return (float)_unscaledTime; } }
-		public static float fixedTime { get { return (float)_fixedTime; } }
-		public static float timeSinceLevelLoad { get { return (float)_time; } }
 		public static int frameCount { get { return _frameCount; } }
 
 		public static float timeScale {
@@ -32,7 +23,7 @@ namespace UnityEngine
 		internal static void Reset() {
 			_deltaTime = 0f;
 			_timeScale = 1f;
-			_time = _unscaledTime = _fixedTime = 0;
+			_time = _unscaledTime = 0;
 			_frameCount = 0;
 		}
 	}
@@ -42,27 +33,20 @@ namespace UnityEngine
 	{
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-		internal static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
 		internal static void Hold(KeyCode k) {
 			if (held.Add(k)) down.Add(k);
 		}
 
 		internal static void Release(KeyCode k) {
-			if (held.Remove(k)) up.Add(k);
+			held.Remove(k);
 		}
 
 		internal static void ClearEdges() {
 			down.Clear();
-			up.Clear();
 		}
 
 		internal static void Reset() {
@@ -93,14 +77,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.AddLog(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Host.AddLog("[warning] " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Host.AddLog("[error] " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-		public static void LogException(Exception e) { LogError(Engine.Describe(e, null)); }
 
 		static string Text(object message) {
 			return message == null ? "Null" : message.ToString();

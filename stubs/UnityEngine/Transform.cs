@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Transform and RectTransform (engine stand-in, not the real engine).
-// Positions are hierarchical: world = parent.world + parent.lossyScale * local (component-wise). Rotation is kept but
-// does not take part in position math (the game only spins visuals).
-using System;
+// Positions are hierarchical: world = parent.world + parent.lossyScale * local (component-wise). Rotation is not kept
+// (the game only spins visuals and never reads it).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,26 +12,12 @@ namespace UnityEngine
 		internal readonly List<Transform> _children = new List<Transform>();
 		internal Vector3 _localPosition;
 		internal Vector3 _localScale = Vector3.one;
-		internal Vector3 _localEuler;
 
 		internal Transform() {
 		}
 
 		public Transform parent {
 			get { return _parent; }
-			set { SetParent(value); }
-		}
-
-		public Transform root {
-			get { Transform t = this; while (t._parent != null) t = t._parent; return t; }
-		}
-
-		public int childCount {
-			get { return _children.Count; }
-		}
-
-		public Transform GetChild(int index) {
-			return _children[index];
 		}
 
 		public Vector3 localPosition {
@@ -45,7 +30,7 @@ namespace UnityEngine
 			set { _localScale = value; }
 		}
 
-		public Vector3 lossyScale {
+		Vector3 lossyScale {
 			get {
 				Vector3 s = _localScale;
 				for (Transform p = _parent; p != null; p = p._parent) s = Vector3.Scale(s, p._localScale);
@@ -69,41 +54,11 @@ namespace UnityEngine
 			return b == 0f ? 0f : a / b;
 		}
 
-		public Vector3 localEulerAngles {
-			get { return _localEuler; }
-			set { _localEuler = value; }
-		}
-
-		public Vector3 eulerAngles {
-			get {
-				Vector3 e = _localEuler;
-				for (Transform p = _parent; p != null; p = p._parent) e += p._localEuler;
-				return e;
-			}
-			set {
-				Vector3 pe = _parent != null ? _parent.eulerAngles : Vector3.zero;
-				_localEuler = value - pe;
-			}
-		}
-
 		public void Rotate(Vector3 eulers) {
-			_localEuler += eulers;
-		}
-
-		public void Rotate(float x, float y, float z) {
-			Rotate(new Vector3(x, y, z));
-		}
-
-		public void Translate(Vector3 v) {
-			position = position + v;
 		}
 
 		// Keeps the world position and world scale.
 		public void SetParent(Transform p) {
-			SetParent(p, true);
-		}
-
-		public void SetParent(Transform p, bool worldPositionStays) {
 			if (p == null) p = null;	// a destroyed parent counts as none
 			if (ReferenceEquals(p, _parent)) return;
 			for (Transform a = p; a != null; a = a._parent) {
@@ -119,14 +74,12 @@ namespace UnityEngine
 			_parent = p;
 			if (p != null) p._children.Add(this);
 			else if (!g._asset) Engine.roots.Add(this);
-			if (worldPositionStays) {
-				position = wp;
-				if (p != null) {
-					Vector3 ps = p.lossyScale;
-					_localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
-				} else {
-					_localScale = ws;
-				}
+			position = wp;
+			if (p != null) {
+				Vector3 ps = p.lossyScale;
+				_localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+			} else {
+				_localScale = ws;
 			}
 			bool now = g.activeInHierarchy;
 			if (Engine.suspend > 0) return;
@@ -138,33 +91,6 @@ namespace UnityEngine
 			if (_parent != null) _parent._children.Remove(this);
 			else Engine.roots.Remove(this);
 			_parent = null;
-		}
-
-		public int GetSiblingIndex() {
-			List<Transform> list = _parent != null ? _parent._children : Engine.roots;
-			return list.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index) {
-			List<Transform> list = _parent != null ? _parent._children : Engine.roots;
-			if (!list.Remove(this)) return;
-			index = Math.Max(0, Math.Min(index, list.Count));
-			list.Insert(index, this);
-		}
-
-		public void SetAsLastSibling() {
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void SetAsFirstSibling() {
-			SetSiblingIndex(0);
-		}
-
-		public bool IsChildOf(Transform p) {
-			for (Transform t = this; t != null; t = t._parent) {
-				if (ReferenceEquals(t, p)) return true;
-			}
-			return false;
 		}
 
 		// Relative lookup by name or slash path, inactive children included. A missing child (chain) is created blank.
@@ -209,10 +135,6 @@ namespace UnityEngine
 		public Vector2 anchoredPosition {
 			get { return new Vector2(_localPosition.x, _localPosition.y); }
 			set { _localPosition = new Vector3(value.x, value.y, _localPosition.z); }
-		}
-
-		public Rect rect {
-			get { return new Rect(-_sizeDelta.x / 2f, -_sizeDelta.y / 2f, _sizeDelta.x, _sizeDelta.y); }
 		}
 	}
 }
