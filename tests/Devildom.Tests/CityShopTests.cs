@@ -20,16 +20,10 @@ namespace Devildom.Tests
 			Game.Play("enter", "wait 2");
 		}
 
-		static void Walk(string moves) {
-			foreach (char m in moves) {
-				Game.Play(m == 'u' ? "up" : m == 'd' ? "down" : m == 'l' ? "left" : "right");
-			}
-		}
-
 		[Fact]
 		public void WalkingIntoARoleShowsItAndBuyingItMakesThePlayerThatRole() {
 			StartInCity(10, 0, 120);
-			Walk("rrr");	// Role1 at (12,6)
+			Game.Walk("rrr");	// Role1 at (12,6)
 			Assert.True(Game.Active("Canvas/CharacterChoose"));
 			Assert.Equal("游侠", Game.Text("Canvas/CharacterChoose/RoleName"));
 			Assert.Equal("生命 330", Game.Text("Canvas/CharacterChoose/Hp"));
@@ -55,14 +49,14 @@ namespace Devildom.Tests
 		[Fact]
 		public void RoleScreenIsLockedTooPoorOrUses() {
 			StartInCity(4, 0, 99);
-			Walk("rrr");
+			Game.Walk("rrr");
 			Assert.Equal("通过第5层可购买", Game.Text("Canvas/CharacterChoose/Unlock"));
 			Assert.False(Game.Active("Canvas/CharacterChoose/Buy"));
 			Assert.False(Game.Active("Canvas/CharacterChoose/Price"));
 			Game.Play("click Canvas/CharacterChoose/Button");
 
 			StartInCity(5, 0, 99);
-			Walk("rrr");
+			Game.Walk("rrr");
 			Game.Play("click Canvas/CharacterChoose/Buy");
 			Assert.True(Game.Active("Canvas/ShopUI"));
 			Assert.StartsWith("钻石不足", Game.Text("Canvas/ShopUI/Des"));
@@ -83,7 +77,7 @@ namespace Devildom.Tests
 		[Fact]
 		public void GoldShopSellsHpAttackAndDefenceForGold() {
 			StartInCity(10, 4000, 0);
-			Walk("lllllul");	// the gold shop at (3,7)
+			Game.Walk("lllllul");	// the gold shop at (3,7)
 			Assert.True(Game.Active("Canvas/GoldShop"));
 			Assert.Equal("永久增加20点生命", Game.Text("Canvas/GoldShop/Shop1/value"));
 			Assert.Equal("1000", Game.Text("Canvas/GoldShop/Shop1/Price/Text"));
@@ -111,7 +105,7 @@ namespace Devildom.Tests
 		[Fact]
 		public void GoldShopWithoutEnoughGoldOffersGoldAndGrantsNothingUnpaid() {
 			StartInCity(10, 1499, 0);
-			Walk("lllllul");
+			Game.Walk("lllllul");
 			Game.Play("click Canvas/GoldShop/Shop3/Buy");
 			Assert.True(Game.Active("Canvas/ShopUI"));
 			Assert.Equal("金币不足\n是否花费20元购买", Game.Text("Canvas/ShopUI/Des"));
@@ -129,7 +123,7 @@ namespace Devildom.Tests
 		[Fact]
 		public void RankNpcShowsTop2FloorsAndKillsWithThePlayersOwnRank() {
 			StartInCity(100, 0, 0, 0);
-			Walk("uuuu");	// the rank NPC at (9,10)
+			Game.Walk("uuuu");	// the rank NPC at (9,10)
 			Assert.Equal(new Vector2(9, 9), Game.Player.position);
 			Assert.True(Game.Active("Canvas/topPanel"));
 			Assert.Equal("魔塔之王", Game.Text("Canvas/topPanel/top01/grid/row0/name"));
@@ -170,7 +164,7 @@ namespace Devildom.Tests
 		[Fact]
 		public void PetMachineDrawsAPetThatTheMyPetsListLetsThePlayerTakeAlong() {
 			StartInCity(10, 0, 300);
-			Walk("uuurrru");	// PetShop0 at (12,10)
+			Game.Walk("uuurrru");	// PetShop0 at (12,10)
 			Assert.True(Game.Active("Canvas/PetShop"));
 			Assert.Equal("110", Game.Text("Canvas/PetShop/bg/Price/Text"));
 
@@ -213,7 +207,7 @@ namespace Devildom.Tests
 		[Fact]
 		public void PetDrawShortOfDiamondsOffersThemAndWithAllPetsGivesGold() {
 			StartInCity(10, 0, 109);
-			Walk("uuurrru");
+			Game.Walk("uuurrru");
 			Game.Play("click Canvas/PetShop/BuyPet");
 			Assert.True(Game.Active("Canvas/ShopUI"));
 			Assert.StartsWith("钻石不足", Game.Text("Canvas/ShopUI/Des"));

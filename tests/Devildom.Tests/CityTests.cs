@@ -10,12 +10,6 @@ namespace Devildom.Tests
 			return Host.At(path).GetComponent<Npc>().pos;
 		}
 
-		static void Walk(string moves) {
-			foreach (char m in moves) {
-				Game.Play(m == 'u' ? "up" : m == 'd' ? "down" : m == 'l' ? "left" : "right");
-			}
-		}
-
 		[Fact]
 		public void EnterOnTheEntranceOpensTheCityWithPlayerNpcsGuideAndTalk() {
 			Game.Start();
@@ -61,7 +55,7 @@ namespace Devildom.Tests
 		public void WallsBlockTheWay() {
 			Game.Start();
 			Game.EnterCity();
-			Walk("dddd");
+			Game.Walk("dddd");
 			Assert.Equal(new Vector2(9, 2), Game.Player.position);
 			Game.Play("down");	// row 1 is the city wall
 			Assert.Equal(new Vector2(9, 2), Game.Player.position);
@@ -78,7 +72,7 @@ namespace Devildom.Tests
 			Game.Start();
 			Game.EnterCity();
 			Assert.False(Game.Active(screen));
-			Walk(moves);
+			Game.Walk(moves);
 			Assert.Equal(new Vector2(x, y), Game.Player.position);
 			Assert.True(Game.Active(screen));
 		}
@@ -103,7 +97,7 @@ namespace Devildom.Tests
 			Game.Start();
 			Game.EnterCity();
 			Assert.Equal(0, PlayerPrefs.GetInt("devildom_guide"));
-			Walk("uuurrrrrru");
+			Game.Walk("uuurrrrrru");
 			Assert.Equal(1, PlayerPrefs.GetInt("devildom_guide"));
 			Assert.True(GameManager.Instance.isTower);
 		}
@@ -117,7 +111,7 @@ namespace Devildom.Tests
 			Game.Play("enter", "wait 6");
 			Assert.Contains("强化商人", Game.Text("Canvas/guideNotice/Des"));
 			Game.Play("enter");
-			Walk("lllllul");
+			Game.Walk("lllllul");
 			Game.Play("wait 6");
 			Assert.Contains("第一次提升是免费的", Game.Text("Canvas/guideNotice/Des"));
 			Assert.Equal("免费", Game.Text("Canvas/GoldShop/Shop1/Price/Text"));

@@ -11,17 +11,12 @@ namespace Devildom.Tests
 			return b != null ? Host.PathOf(b.transform) : null;
 		}
 
-		// From the city into floor 1 (main city portal).
-		static void WalkToFloorOne() {
-			Game.Play("up", "up", "up", "right", "right", "right", "right", "right", "right", "up", "wait 1");
-		}
-
 		// Job 20: the pause button in the tower, go on, give up → Fail1 → Fail2 → city; exit notice: cancel, then quit.
 		[Fact]
 		public void PauseGoOnGiveUpAndExitNoticeQuit() {
 			Game.Start();
 			Game.EnterCity();
-			WalkToFloorOne();
+			Game.WalkToTower(1);
 			Assert.True(Game.Active("Canvas/PlayScene"));
 			Assert.Equal("第 1 层", Game.Text("Canvas/Level"));
 

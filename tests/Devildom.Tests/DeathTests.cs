@@ -18,7 +18,7 @@ namespace Devildom.Tests
 			PlayerPrefs.Save();
 			Game.Start(1, save);
 			Game.Play("enter", "wait 2");
-			Game.Play("up", "up", "up", "right", "right", "right", "right", "right", "right", "up", "wait 2");	// the city portal (15,10)
+			Game.WalkToTower(2);
 			Assert.True(GameManager.Instance.isTower);
 		}
 

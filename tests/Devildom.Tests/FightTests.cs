@@ -11,7 +11,7 @@ namespace Devildom.Tests
 		public static void ToFloorOne(int seed = 1) {
 			Game.Start(seed);
 			Game.EnterCity();
-			Game.Play("up", "up", "up", "right", "right", "right", "right", "right", "right", "up", "wait 2");
+			Game.WalkToTower(2);
 		}
 
 		static void SetEnemy(Enemy e) {

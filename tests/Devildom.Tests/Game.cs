@@ -36,6 +36,19 @@ namespace Devildom.Tests
 			Play("enter", "wait 6", "enter");
 		}
 
+		// Walks one cell a letter: u d l r.
+		public static void Walk(string moves) {
+			foreach (char m in moves) {
+				Play(m == 'u' ? "up" : m == 'd' ? "down" : m == 'l' ? "left" : "right");
+			}
+		}
+
+		// From character 0's spot in the city (9,6) into the city portal (15,10), then the seconds the floor takes to appear.
+		public static void WalkToTower(int seconds) {
+			Walk("uuurrrrrru");
+			Play("wait " + seconds);
+		}
+
 		public static void Play(params string[] commands) {
 			foreach (string c in commands) {
 				Assert.True(Program.Run(c), c);

@@ -15,9 +15,6 @@ namespace Devildom.Tests
 			"right", "right", "right", "right", "right", "right", "right", "right", "right", "right", "right"
 		};
 
-		// From the city start (9,6) onto the city portal (15,10).
-		static readonly string[] ToPortal = { "up", "up", "up", "right", "right", "right", "right", "right", "right", "up", "wait 4" };
-
 		static bool Logged(string fragment) {
 			return Host.Logs.Any(l => l.Contains(fragment));
 		}
@@ -108,7 +105,7 @@ namespace Devildom.Tests
 		public void GodModeIsBoughtOnFloorFiveAndMakesThePlayerBigger() {
 			Game.Start(1, SaveOnFloorFive());
 			Game.Play("enter", "wait 6");
-			Game.Play(ToPortal);
+			Game.WalkToTower(4);
 			Assert.Equal("第 5 层", Game.Text("Canvas/Level"));
 			Game.Play("enter");
 			Assert.Equal("是否花费2元使用天神下凡？", Game.Text("Canvas/SuperMan/Text"));
@@ -127,7 +124,7 @@ namespace Devildom.Tests
 		public void GodModeEndsAfterTwoFloorsWithTheDurationGuide() {
 			Game.Start(1, SaveOnFloorFive());
 			Game.Play("enter", "wait 6");
-			Game.Play(ToPortal);
+			Game.WalkToTower(4);
 			GSDK.PaidForTests = true;
 			Game.Play("enter", "enter", "wait 2");
 			Assert.True(GameManager.Instance.isSuper);
@@ -149,7 +146,7 @@ namespace Devildom.Tests
 			PlayerPrefs.Save();
 			Game.Start(1, save);
 			Game.Play("enter", "wait 6");
-			Game.Play(ToPortal);
+			Game.WalkToTower(4);
 			Assert.Contains("天神下凡", Game.Text("Canvas/guideNotice/Des"));
 			Game.Play("enter", "wait 1", "enter", "wait 2");
 			Assert.True(GameManager.Instance.isSuper);

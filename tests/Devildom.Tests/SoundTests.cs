@@ -15,10 +15,6 @@ namespace Devildom.Tests
 			return Host.Sounds.Count(s => s == "devildom/Audio/" + clip);
 		}
 
-		static void WalkToTower() {
-			Game.Play("up", "up", "up", "right", "right", "right", "right", "right", "right", "up", "wait 1");
-		}
-
 		// A save past the guide whose tower run starts on floor 5 (a boss floor).
 		static void StartOnBossFloor() {
 			string save = Game.Start();
@@ -29,7 +25,7 @@ namespace Devildom.Tests
 			PlayerPrefs.Save();
 			Game.Start(1, save);
 			Game.Play("enter", "wait 1");
-			WalkToTower();
+			Game.WalkToTower(1);
 			Assert.Equal("第 5 层", Game.Text("Canvas/Level"));
 		}
 
@@ -41,7 +37,7 @@ namespace Devildom.Tests
 			Assert.True(Track("main").isPlaying);
 			Assert.Equal(0.5f, Track("main").volume);
 
-			WalkToTower();
+			Game.WalkToTower(1);
 			Assert.True(Track("bgm1").isPlaying);
 			Assert.Null(Track("main"));	// the same source took the tower track
 			Assert.True(Played("ShowUp") > 0);
