@@ -11,12 +11,7 @@ namespace Devildom.Tests
 	{
 		// A level-1 hero whose best floor is 40: the pay version starts him there, where one fight kills him.
 		static void StartOnFloor40(string save = null) {
-			save = save ?? Game.Start();
-			PlayerPrefs.SetInt("devildom_guide", 4);
-			PlayerPrefs.SetInt("devildom_level", 40);
-			PlayerPrefs.SetInt("devildom_level_use", 40);
-			PlayerPrefs.Save();
-			Game.Start(1, save);
+			Game.StartPastGuide(40, save);
 			Game.Play("enter", "wait 2");
 			Game.WalkToTower(2);
 			Assert.True(GameManager.Instance.isTower);

@@ -31,6 +31,20 @@ namespace Devildom.Tests
 			return Host.SaveDir;
 		}
 
+		// Restarts on a save (a new one unless given) past the guide (step 4) whose best floor is bestFloor, so a tower run
+		// starts on the floor after it; superGuideSeen: the god-mode guide of floor 5 was seen already.
+		public static void StartPastGuide(int bestFloor, string save = null, bool superGuideSeen = false) {
+			save = save ?? Start();
+			PlayerPrefs.SetInt("devildom_guide", 4);
+			PlayerPrefs.SetInt("devildom_level", bestFloor);
+			PlayerPrefs.SetInt("devildom_level_use", bestFloor);
+			if (superGuideSeen) {
+				PlayerPrefs.SetInt("devildom_super_guide", 1);
+			}
+			PlayerPrefs.Save();
+			Start(1, save);
+		}
+
 		// From the entrance into the main city, with the guide notice read and closed.
 		public static void EnterCity() {
 			Play("enter", "wait 6", "enter");

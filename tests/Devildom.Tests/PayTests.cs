@@ -90,20 +90,9 @@ namespace Devildom.Tests
 			Assert.Equal("", OrdersSaved());
 		}
 
-		// A save that enters the tower on floor 5 with the god-mode guide already seen.
-		static string SaveOnFloorFive() {
-			string save = Game.Start();
-			PlayerPrefs.SetInt("devildom_level_use", 4);
-			PlayerPrefs.SetInt("devildom_level", 4);
-			PlayerPrefs.SetInt("devildom_guide", 4);
-			PlayerPrefs.SetInt("devildom_super_guide", 1);
-			PlayerPrefs.Save();
-			return save;
-		}
-
 		[Fact]
 		public void GodModeIsBoughtOnFloorFiveAndMakesThePlayerBigger() {
-			Game.Start(1, SaveOnFloorFive());
+			Game.StartPastGuide(4, superGuideSeen: true);
 			Game.Play("enter", "wait 6");
 			Game.WalkToTower(4);
 			Assert.Equal("第 5 层", Game.Text("Canvas/Level"));
@@ -122,7 +111,7 @@ namespace Devildom.Tests
 
 		[Fact]
 		public void GodModeEndsAfterTwoFloorsWithTheDurationGuide() {
-			Game.Start(1, SaveOnFloorFive());
+			Game.StartPastGuide(4, superGuideSeen: true);
 			Game.Play("enter", "wait 6");
 			Game.WalkToTower(4);
 			GSDK.PaidForTests = true;

@@ -17,13 +17,7 @@ namespace Devildom.Tests
 
 		// A save past the guide whose tower run starts on floor 5 (a boss floor).
 		static void StartOnBossFloor() {
-			string save = Game.Start();
-			PlayerPrefs.SetInt("devildom_guide", 4);
-			PlayerPrefs.SetInt("devildom_level", 4);
-			PlayerPrefs.SetInt("devildom_level_use", 4);
-			PlayerPrefs.SetInt("devildom_super_guide", 1);
-			PlayerPrefs.Save();
-			Game.Start(1, save);
+			Game.StartPastGuide(4, superGuideSeen: true);
 			Game.Play("enter", "wait 1");
 			Game.WalkToTower(1);
 			Assert.Equal("第 5 层", Game.Text("Canvas/Level"));
