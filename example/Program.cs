@@ -48,6 +48,7 @@ public static class Program {
 				Console.WriteLine("error: " + e);
 			}
 		}
+		Application.Quit();	// ends as the application quits: PlayerPrefs are saved
 		return 0;
 	}
 
@@ -215,7 +216,7 @@ public static class Program {
 	static char KindOf(MonoBehaviour m) {
 		switch (m.GetType().Name) {
 		case "Player": return 'P';
-		case "Enemy": return 'M';
+		case "Enemy": return ((Enemy)m).die || ((Enemy)m).inTheBox ? ' ' : 'M';	// a corpse, or a monster still in its box (the box shows)
 		case "Item": return 'I';
 		case "Obtical": return 'B';
 		case "Trap": return 'T';
