@@ -141,13 +141,24 @@ namespace Devildom.Tests
 		[Fact]
 		public void BossesGuardEveryFifthFloorWithTheSkillsOfTheirType() {
 			ToFloorOne();
+			int chestsDropped = 0;
 			foreach (int level in new[] { 4, 9, 14, 49 }) {
 				MapManager.Instance.LoadLevel(level);
 				Enemy boss = MapManager.Instance.enemyList.Single(m => m.boss);
 				int type = level <= 45 ? GameManager.Instance.monsterConfig.bossType[boss.enemyId - DataConst.Monster_Num] : 3;
 				Assert.Equal(type == 1 || type == 3, boss.hardAttack);
 				Assert.Equal(type == 2 || type == 3, boss.avoidAttack);
+
+				int chests = Chests();
+				boss.Die(true);	// it scatters coins, potions and at most one chest round where it stood
+				Assert.InRange(Chests() - chests, 0, 1);
+				chestsDropped += Chests() - chests;
 			}
+			Assert.True(chestsDropped > 0);
+		}
+
+		static int Chests() {
+			return MapManager.Instance.inititemlist.Count(i => i is Item && ((Item)i).itemtype == ItemType.Chest);
 		}
 	}
 }

@@ -115,6 +115,25 @@ namespace Devildom.Tests
 			Assert.Equal(0, Game.Save.gold);
 		}
 
+		[Fact]
+		public void AGiftCodeSentWhileTheServerIsOutOfReachEndsInAFailedLookup() {
+			Game.Start();
+			Game.EnterCity();
+			Game.Play(ToDailyAward);
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);	// a port nothing listens on once it is stopped
+			probe.Start();
+			probe.Stop();
+			IWebProxy proxy = WebRequest.DefaultWebProxy;
+			try {
+				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port);
+				Redeem("GOLD100");
+				Until(() => Host.Logs.Contains("获取帐号失败"));	// the lookup's answer comes back, as a failure
+			} finally {
+				WebRequest.DefaultWebProxy = proxy;
+			}
+			Assert.Equal(0, Game.Save.gold);
+		}
+
 		// A copy of the game's Resources with config.txt set to the free version (itempay=0), made once.
 		static readonly Lazy<string> FreeResources = new Lazy<string>(() => {
 			string from = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");

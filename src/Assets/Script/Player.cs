@@ -59,13 +59,17 @@ public class Player : MonoBehaviour
 				petRender.GetComponent<Animator> ().SetBool ("run", true);
 				
 				if (dir == Direction.LEFT) {//向右移动
-					if (petCorLeftRight != null)
+					if (petCorLeftRight != null) {
 						StopCoroutine (petCorLeftRight);
+						ismovingPet.Dequeue ();
+					}
 					petCorLeftRight = StartCoroutine (PetToRight ());
 				}
 				else {
-					if (petCorLeftRight != null)
+					if (petCorLeftRight != null) {
 						StopCoroutine (petCorLeftRight);
+						ismovingPet.Dequeue ();
+					}
 					petCorLeftRight = StartCoroutine (PetToLeft ());
 				}
 			}
@@ -76,13 +80,17 @@ public class Player : MonoBehaviour
 				petRender.GetComponent<Animator> ().SetBool ("run", true);
 				if (dir == Direction.UP) {
 
-					if (petCorUpDown != null)
+					if (petCorUpDown != null) {
 						StopCoroutine (petCorUpDown);
+						ismovingPet.Dequeue ();
+					}
 					petCorUpDown = StartCoroutine (PetToDown ());
 				}
 				else {
-					if (petCorUpDown != null)
+					if (petCorUpDown != null) {
 						StopCoroutine (petCorUpDown);
+						ismovingPet.Dequeue ();
+					}
 					petCorUpDown = StartCoroutine (PetToUp ());
 				}
 			}
@@ -170,6 +178,7 @@ public class Player : MonoBehaviour
 			}
 			petCorUpDownMove.Clear ();
 		}
+		petCorUpDown = null;
 		ismovingPet.Dequeue ();
 		if (ismovingPet.Count == 0)
 			petRender.GetComponent<Animator> ().SetBool ("run", false);
@@ -192,6 +201,7 @@ public class Player : MonoBehaviour
 		}
 		petY--;
 		petRender.sortingOrder=500-petY*10+4;
+		petCorUpDown = null;
 		ismovingPet.Dequeue ();
 		if (ismovingPet.Count == 0)
 			petRender.GetComponent<Animator> ().SetBool ("run", false);
@@ -216,6 +226,7 @@ public class Player : MonoBehaviour
 			}
 			petCorLeftRightMove.Clear ();
 		}
+		petCorLeftRight = null;
 		ismovingPet.Dequeue ();
 		if (ismovingPet.Count == 0)
 			petRender.GetComponent<Animator> ().SetBool ("run", false);
@@ -240,6 +251,7 @@ public class Player : MonoBehaviour
 			}
 			petCorLeftRightMove.Clear ();
 		}
+		petCorLeftRight = null;
 		ismovingPet.Dequeue ();
 		if (ismovingPet.Count == 0)
 			petRender.GetComponent<Animator> ().SetBool ("run", false);
@@ -282,6 +294,7 @@ public class Player : MonoBehaviour
 		this.StopAllCoroutines();
 		petCorLeftRightMove.Clear ();
 		petCorUpDownMove.Clear ();
+		petCorLeftRight = petCorUpDown = null;
 		this.transform.localScale = new Vector3(-1f, 1f) * ((GameManager.Instance.isSuper)?1.4f:1f);
 		PetReSet ();
 		ismovingPet.Clear ();
@@ -403,7 +416,7 @@ public class Player : MonoBehaviour
 			weaponRenderer.sortingOrder = 500 - (int)targetpos.y * 10 + 6;
 			gungRenderer.sortingOrder = 500 - (int)targetpos.y * 10 + 6;
 			gungRenderer2.sortingOrder = 500 - (int)targetpos.y * 10 + 6;
-			fire.sortingOrder=500-(int)position.y*10+4;
+			fire.sortingOrder=500-(int)targetpos.y*10+4;
 		}
 		
 		int framTemp = 0;

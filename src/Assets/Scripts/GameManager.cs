@@ -824,7 +824,7 @@ namespace Devildom
 
             exitNotice.SetActive(false);
             UIControl.GetInstance().closeUI(exitNotice);
-            Time.timeScale = 1f;
+            Time.timeScale = times;
         }
         private void GotoExitNotice()
         {

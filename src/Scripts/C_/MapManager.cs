@@ -1266,7 +1266,7 @@ for (int i = 1; i <= 23; i++)
                                 temp.transform.localPosition = new Vector2(48 * p, 48 * q);
                                 temp.GetComponent<Item>().pos = new Vector2(p, q);
                                 inititemlist.Add(temp.GetComponent<Item>());
-                                Walls[tempX, tempY].Refresh(WallType.FLOOR, floorType, 0, false, 0);
+                                Walls[p, q].Refresh(WallType.FLOOR, floorType, 0, false, 0);
                                 if (GameManager.Instance.characterIndex == 2)
                                     temp.GetComponent<Item>().Init(player.position, true);
                                 else
@@ -2424,7 +2424,7 @@ for (int i = 1; i <= 23; i++)
                     if (itemlist[i, j] == null || (itemlist[i, j] != null && itemlist[i, j] is Item 
                         && (int)(itemlist[i, j] as Item).itemtype != 0 && (itemlist[i, j] as Item).itemtype != ItemType.DEFENSE && (itemlist[i, j] as Item).itemtype != ItemType.RING && (itemlist[i, j] as Item).itemtype != ItemType.WEAPON))
                     {
-                            switch (Random.Range(1, 4))
+                            switch (Random.Range(1, 5))
                             {
                                 case 1:
                                     if (boc > 0)

@@ -119,7 +119,7 @@ public class ControlUITV : MonoBehaviour {
 			fixedButtons[i].canchoose = true;
 			buttons[count + i] = fixedButtons[i];
 		}
-		nowBtn = null;
+		ChangeChooseBtn(null);
 	}
 
 	bool CanChoose(TVBtn b) {

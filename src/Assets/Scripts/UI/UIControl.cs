@@ -79,6 +79,11 @@ public class UIControl : PanelBase {
 		ControlUITV ui = obj.GetComponent<ControlUITV>();
 		if(controlList.Count > 0 && controlList[controlList.Count - 1] == ui){
 			controlList.RemoveAt(controlList.Count - 1);
+			if(controlList.Count == 0){
+				NowShowControlUITV = null;
+				ChooseBtn(null);
+				return;
+			}
 			NowShowControlUITV = controlList[controlList.Count - 1];
 			if(!NowShowControlUITV.isGetOldBut){
 				NowShowControlUITV.refresh();

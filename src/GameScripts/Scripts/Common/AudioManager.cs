@@ -76,6 +76,7 @@ namespace Devildom
             if (Instance != null)
             {
                 Destroy(gameObject);
+                return;
             }
             Instance = this;
             //动态添加组件，并设置AudioSource的属性
@@ -166,7 +167,7 @@ namespace Devildom
             if (audioName == AudioManager.HIT1 || audioName == AudioManager.HIT2)
             {
                  audioSourceEffect1.clip = LoadMusic(audioName);
-                audioSourceEffect1.volume = 1F;
+                audioSourceEffect1.volume = volume;
                 audioSourceEffect1.loop = false;
                 audioSourceEffect1.Play();
             }

@@ -40,7 +40,7 @@ namespace Devildom
 
         IEnumerator SubmitcdKey(string cdkey, string accountid)
         {
-            string url = cdkurl + "id=" + accountid + "&code=" + cdkey;
+            string url = cdkurl + "id=" + accountid + "&code=" + System.Uri.EscapeDataString(cdkey);
             WWW www = new WWW(url);
             Debug.Log(url);
             yield return www; if (www.error != null)

@@ -66,7 +66,8 @@ public class testHttp
 
         while (0 < httpgetstringqueue.Count)
         {
-            HttpGetStringQueueInfo info = httpgetstringqueue.Dequeue();
+            HttpGetStringQueueInfo info;
+            lock (httpgetstringqueue) info = httpgetstringqueue.Dequeue();
              info.action(info.html);
         }
     }
@@ -74,24 +75,24 @@ public class testHttp
     void GetResponseCallback(IAsyncResult asyncResult)
     {
 
+        HttpGetStringQueueInfo info = (HttpGetStringQueueInfo)asyncResult.AsyncState;
         try
         {
-            HttpGetStringQueueInfo info = (HttpGetStringQueueInfo)asyncResult.AsyncState;
             HttpWebRequest request = info.request;
-            HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asyncResult);
+            using HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asyncResult);
             Stream resStream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(resStream, System.Text.Encoding.UTF8);
+            using StreamReader sr = new StreamReader(resStream, System.Text.Encoding.UTF8);
             string html = sr.ReadToEnd();
 
             resStream.Close();
             info.html = html;
-            httpgetstringqueue.Enqueue(info);
             
         }
         catch(Exception e)
         {
             Debug.Log(e.Message);    
         }
+        lock (httpgetstringqueue) httpgetstringqueue.Enqueue(info);
 
     }
  
@@ -161,14 +162,15 @@ public class testHttp
          
             string md5 = GetMD5HashFromFile(md5data);
 
-            string url = baseurl + "api/getdata1?TableName=account&Where="+where.ToString()+"&time="+time+"&token="+md5;
+            string url = baseurl + "api/getdata1?TableName=account&Where="+Uri.EscapeDataString(where.ToString())+"&time="+time+"&token="+md5;
             Debug.Log(" getsave url:"+url);
             GetInstance().Get(url, delegate(string doc)
             {
                 Debug.Log( " getsave doc:"+doc);
 
-                JsonData json = JsonMapper.ToObject(doc);
-                 int staut = (int)json["status"];
+                JsonData json = null;
+                 int staut = -1;
+                 try { json = JsonMapper.ToObject(doc); staut = (int)json["status"]; } catch (Exception e) { Debug.Log(e.Message); }
                  if(  staut == 1)
                 { 
                             returndate["staut"] = 1; 
@@ -220,15 +222,16 @@ public class testHttp
             
             string time = ConvertDateTimeInt(System.DateTime.Now).ToString();
             string token = GetMD5HashFromFile(accoutName + time + key);
-            string url = baseurl + "account/createrole?AccountName=" + accoutName + "&time=" + time + "&token=" + token;
+            string url = baseurl + "account/createrole?AccountName=" + Uri.EscapeDataString(accoutName) + "&time=" + time + "&token=" + token;
             Debug.Log("提交创建新角色" + url);
             GetInstance().Get(url, delegate(string doc)
             {
                 Debug.Log("CreateNewCharacter doc:" + doc);
 
-                JsonData json = JsonMapper.ToObject(doc);
+                JsonData json = null;
 
-                int statu = (int)json["status"];
+                int statu = -1;
+                try { json = JsonMapper.ToObject(doc); statu = (int)json["status"]; } catch (Exception e) { Debug.Log(e.Message); }
                 returndate["staut"] =statu;
                 if (statu == 1)
                 {
