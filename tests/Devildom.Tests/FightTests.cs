@@ -151,8 +151,9 @@ namespace Devildom.Tests
 
 				int chests = Chests();
 				boss.Die(true);	// it scatters coins, potions and at most one chest round where it stood
-				Assert.InRange(Chests() - chests, 0, 1);
-				chestsDropped += Chests() - chests;
+				int dropped = Chests() - chests;
+				Assert.InRange(dropped, 0, 1);
+				chestsDropped += dropped;
 			}
 			Assert.True(chestsDropped > 0);
 		}

@@ -18,10 +18,7 @@ namespace Devildom.Tests
 		readonly Process server;
 
 		public GameServerFixture() {
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = FreePort();
 
 			string bin = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
 			string framework = Path.GetFileName(bin), configuration = Path.GetFileName(Path.GetDirectoryName(bin));
@@ -48,6 +45,15 @@ namespace Devildom.Tests
 #pragma warning disable SYSLIB0014
 			WebRequest.DefaultWebProxy = proxy;
 #pragma warning restore SYSLIB0014
+		}
+
+		// A loopback port nothing listens on (once the probe has stopped).
+		public static int FreePort() {
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
 		}
 
 		public void Dispose() {
@@ -120,12 +126,9 @@ namespace Devildom.Tests
 			Game.Start();
 			Game.EnterCity();
 			Game.Play(ToDailyAward);
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);	// a port nothing listens on once it is stopped
-			probe.Start();
-			probe.Stop();
 			IWebProxy proxy = WebRequest.DefaultWebProxy;
 			try {
-				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port);
+				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + GameServerFixture.FreePort());
 				Redeem("GOLD100");
 				Until(() => Host.Logs.Contains("获取帐号失败"));	// the lookup's answer comes back, as a failure
 			} finally {
