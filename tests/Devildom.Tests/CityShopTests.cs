@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Devildom.Tests
 {
-	// Jobs 11 (characters), 12 (gold shop), 13 (leaderboard) and 14 (pets), all in the main city.
+	// Characters, the gold shop, the leaderboard and pets, all in the main city.
 	public class CityShopTests
 	{
 		// A save past the guide with this best floor, gold and diamonds, started and walked into the city.

@@ -11,7 +11,7 @@ namespace Devildom.Tests
 			return b != null ? Host.PathOf(b.transform) : null;
 		}
 
-		// Job 20: the pause button in the tower, go on, give up → Fail1 → Fail2 → city; exit notice: cancel, then quit.
+		// The pause button in the tower, go on, give up → Fail1 → Fail2 → city; exit notice: cancel, then quit.
 		[Fact]
 		public void PauseGoOnGiveUpAndExitNoticeQuit() {
 			Game.Start();
@@ -50,7 +50,7 @@ namespace Devildom.Tests
 			Assert.True(Host.QuitRequested);
 		}
 
-		// Job 21: arrows move the focus, Enter clicks it: name panel, entrance, pet shop, my pets (and back by keys), gold shop.
+		// Arrows move the focus, Enter clicks it: name panel, entrance, pet shop, my pets (and back by keys), gold shop.
 		[Fact]
 		public void RemoteKeysMoveFocusAndClickOnTheScreens() {
 			Game.Start(named: false);

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Devildom.Tests
 {
-	// Job 10: HP 0 → relive offer (pay version, once) → Fail1 (floors) → Fail2 (kills) → the city, with a push offer.
+	// HP 0 → relive offer (pay version, once) → Fail1 (floors) → Fail2 (kills) → the city, with a push offer.
 	public class DeathTests
 	{
 		// A level-1 hero whose best floor is 40: the pay version starts him there, where one fight kills him.

@@ -62,7 +62,7 @@ namespace Devildom.Tests
 		}
 	}
 
-	// Jobs 17 (gift code, pay version) and 19 (daily award, free version): both start at the dailyAward NPC (3,4).
+	// The gift code (pay version) and the daily award (free version): both start at the dailyAward NPC (3,4).
 	public class GiftDailyTests : IClassFixture<GameServerFixture>
 	{
 		// From the city start (9,6) into the dailyAward NPC at (3,4).

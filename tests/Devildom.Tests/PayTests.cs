@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Devildom.Tests
 {
-	// Jobs 15 (RMB shop and paid offers), 16 (order check) and 18 (god mode): every payment goes through the billing stand-in.
+	// The RMB shop and paid offers, the order check and god mode: every payment goes through the billing stand-in.
 	public class PayTests
 	{
 		// From the city start (9,6) into the RMB shop NPC at (20,2).

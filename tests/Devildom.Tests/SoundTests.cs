@@ -23,7 +23,7 @@ namespace Devildom.Tests
 			Assert.Equal("第 5 层", Game.Text("Canvas/Level"));
 		}
 
-		// Job 22: city track, tower track, pause and go on keep the tower track (resumed, not restarted), effects on events.
+		// City track, tower track, pause and go on keep the tower track (resumed, not restarted), effects on events.
 		[Fact]
 		public void MusicFollowsThePlaceAndPauseKeepsTheTrack() {
 			Game.Start();
