@@ -8,7 +8,6 @@ using Devildom;
 public static class Program {
 	const string Usage = "commands: up | down | left | right | enter | esc | press KEY | click PATH | type PATH TEXT | wait SECONDS | show | quit";
 	const int Settle = 10;	// frames run after each command
-	const int Cols = 33, Rows = 23, Cell = 48;
 
 	public static int Main(string[] args) {
 		string save = "save";
@@ -174,7 +173,7 @@ public static class Program {
 			}
 			sprites.AddRange(g.GetComponents<SpriteRenderer>());
 		}
-		char[,] grid = new char[Cols, Rows];
+		char[,] grid = new char[DataConst.COLS, DataConst.ROWS];
 		bool any = false;
 		foreach (SpriteRenderer r in sprites) {
 			if (!r.enabled || r.sprite == null) {
@@ -196,17 +195,17 @@ public static class Program {
 			}
 			any = true;
 			// walls, boxes, items and traps stand at y = 48*row, the player and monsters at 48*row - 24: both give row here
-			int x = (int)Math.Round(at.position.x / Cell), y = (int)Math.Floor((at.position.y + 24) / Cell + 0.01f);
-			if (x >= 0 && x < Cols && y >= 0 && y < Rows && Rank(c) > Rank(grid[x, y])) {
+			int x = (int)Math.Round(at.position.x / DataConst.ONE_STEP), y = (int)Math.Floor((at.position.y + DataConst.TUNING_BY_PIVOT) / DataConst.ONE_STEP + 0.01f);
+			if (x >= 0 && x < DataConst.COLS && y >= 0 && y < DataConst.ROWS && Rank(c) > Rank(grid[x, y])) {
 				grid[x, y] = c;
 			}
 		}
 		if (!any) {
 			return;
 		}
-		for (int y = Rows - 1; y >= 0; y--) {
-			char[] line = new char[Cols];
-			for (int x = 0; x < Cols; x++) {
+		for (int y = DataConst.ROWS - 1; y >= 0; y--) {
+			char[] line = new char[DataConst.COLS];
+			for (int x = 0; x < DataConst.COLS; x++) {
 				line[x] = grid[x, y] == '\0' ? ' ' : grid[x, y];
 			}
 			Console.WriteLine(y.ToString("00") + " " + new string(line).TrimEnd());
