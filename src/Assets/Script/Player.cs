@@ -215,9 +215,9 @@ public class Player : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 		}
 		if(PlayerPrefs.GetInt("devildom_pet") == 9)
-			pet.localScale = (Vector2)new Vector2(-1.7f, 1.7f);
+			pet.localScale = new Vector2(-1.7f, 1.7f);
 		else
-			pet.localScale =(Vector2)new Vector2(-2,2);
+			pet.localScale =new Vector2(-2,2);
 		if (petCorLeftRightMove.Count > 0) {
 			foreach(Coroutine temp in petCorLeftRightMove)
 			{
@@ -240,9 +240,9 @@ public class Player : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 		}
 		if(PlayerPrefs.GetInt("devildom_pet") == 9)
-			pet.localScale =(Vector2)new Vector2(1.5f, 1.5f);
+			pet.localScale =new Vector2(1.5f, 1.5f);
 		else
-			pet.localScale = (Vector2)new Vector2(2,2);
+			pet.localScale = new Vector2(2,2);
 		if (petCorLeftRightMove.Count > 0) {
 			foreach(Coroutine temp in petCorLeftRightMove)
 			{
@@ -305,9 +305,9 @@ public class Player : MonoBehaviour
 		petRender.sortingOrder=500-(int)position.y*10+4;
 		pet.position = transform.position - new Vector3 (48, -8, 0);
 		if(PlayerPrefs.GetInt("devildom_pet") == 9)
-			pet.localScale = (Vector2)new Vector2(-1.7f, 1.7f);
+			pet.localScale = new Vector2(-1.7f, 1.7f);
 		else
-			pet.localScale = (Vector2)new Vector2(-2,2);
+			pet.localScale = new Vector2(-2,2);
 	}
 	Vector3 unitToWorld(Vector3 unitpos)
 	{
@@ -343,9 +343,9 @@ public class Player : MonoBehaviour
 			break;
 		case Direction.LEFT:
 			if(PlayerPrefs.GetInt("devildom_pet") == 9)
-				pet.localScale = (Vector2)new Vector2(1.5f, 1.5f);
+				pet.localScale = new Vector2(1.5f, 1.5f);
 			else
-				pet.localScale =(Vector2)new Vector2(2,2);
+				pet.localScale =new Vector2(2,2);
 			while (distance < 48) {
 				distance += Time.deltaTime * 175;
 				pet.position += Vector3.left * Time.deltaTime * 175;
@@ -355,9 +355,9 @@ public class Player : MonoBehaviour
 			break;
 		case Direction.RIGHT:
 			if(PlayerPrefs.GetInt("devildom_pet") == 9)
-				pet.localScale = (Vector2)new Vector2(-1.7f, 1.7f);
+				pet.localScale = new Vector2(-1.7f, 1.7f);
 			else
-				pet.localScale = (Vector2)new Vector2(-2,2);
+				pet.localScale = new Vector2(-2,2);
 			while (distance < 48) {
 				distance += Time.deltaTime * 175;
 				pet.position -= Vector3.left * Time.deltaTime * 175;
@@ -375,15 +375,15 @@ public class Player : MonoBehaviour
 				break;
 			case Direction.LEFT:
 				if(PlayerPrefs.GetInt("devildom_pet") == 9)
-					pet.localScale = (Vector2)new Vector2(1.5f, 1.5f);
+					pet.localScale = new Vector2(1.5f, 1.5f);
 				else
-					pet.localScale = (Vector2)new Vector2(2,2);
+					pet.localScale = new Vector2(2,2);
 				break;
 			case Direction.RIGHT:
 				if(PlayerPrefs.GetInt("devildom_pet") == 9)
-					pet.localScale = (Vector2)new Vector2(-1.7f, 1.7f);
+					pet.localScale = new Vector2(-1.7f, 1.7f);
 				else
-					pet.localScale = (Vector2)new Vector2(-2,2);
+					pet.localScale = new Vector2(-2,2);
 				break;
 			}
 		}
