@@ -166,7 +166,7 @@ public class Player : MonoBehaviour
 		petY++;
 		petRender.sortingOrder=500-petY*10+4;
 		currentPetdir = Direction.UP;
-		while (pet.position.y < transform.position.y + 0x30 + 8) {
+		while (pet.position.y < transform.position.y + DataConst.ONE_STEP + 8) {
 			pet.position += Vector3.up * Time.deltaTime * 175;
 			yield return new WaitForFixedUpdate();
 		}
@@ -187,7 +187,7 @@ public class Player : MonoBehaviour
 	IEnumerator PetToDown(){
 		ismovingPet.Enqueue (true);
 		currentPetdir = Direction.DOWN;
-		while(pet.position.y > transform.position.y-0x30+8){
+		while(pet.position.y > transform.position.y-DataConst.ONE_STEP+8){
 			pet.position -= Vector3.up * Time.deltaTime * 175;
 			yield return new WaitForFixedUpdate();
 		}
@@ -210,7 +210,7 @@ public class Player : MonoBehaviour
 	IEnumerator PetToLeft(){
 		ismovingPet.Enqueue (true);
 		currentPetdir = Direction.LEFT;
-		while (pet.position.x > transform.position.x - 0x30) {
+		while (pet.position.x > transform.position.x - DataConst.ONE_STEP) {
 			pet.position += Vector3.left * Time.deltaTime * 175;
 			yield return new WaitForFixedUpdate();
 		}
@@ -235,7 +235,7 @@ public class Player : MonoBehaviour
 	IEnumerator PetToRight(){
 		ismovingPet.Enqueue (true);
 		currentPetdir = Direction.RIGHT;
-		while (pet.position.x < transform.position.x + 0x30) {
+		while (pet.position.x < transform.position.x + DataConst.ONE_STEP) {
 			pet.position -= Vector3.left * Time.deltaTime *175;
 			yield return new WaitForFixedUpdate();
 		}
@@ -311,7 +311,7 @@ public class Player : MonoBehaviour
 	}
 	Vector3 unitToWorld(Vector3 unitpos)
 	{
-		return new Vector3(unitpos.x * DataConst.ONE_STEP, unitpos.y * DataConst.ONE_STEP-24);
+		return new Vector3(unitpos.x * DataConst.ONE_STEP, unitpos.y * DataConst.ONE_STEP-DataConst.TUNING_BY_PIVOT);
 	}
     
 	IEnumerator startMovePet(Direction dir)
@@ -427,36 +427,36 @@ public class Player : MonoBehaviour
 				Vector2 dir = (targetpos - position).normalized;
 				if (currentdir == Direction.UP)
 				{
-					if (transform.position.y > targetpos.y * 48 - 24)
+					if (transform.position.y > targetpos.y * DataConst.ONE_STEP - DataConst.TUNING_BY_PIVOT)
 					{
-						transform.position = targetpos * 48 - new Vector2(0, 24);
+						transform.position = targetpos * DataConst.ONE_STEP - new Vector2(0, DataConst.TUNING_BY_PIVOT);
 						position = targetpos;
 						break;
 					}
 				}
 				else if (currentdir == Direction.DOWN)
 				{
-					if (transform.position.y < targetpos.y * 48 - 24)
+					if (transform.position.y < targetpos.y * DataConst.ONE_STEP - DataConst.TUNING_BY_PIVOT)
 					{
-						transform.position = targetpos * 48 - new Vector2(0, 24);
+						transform.position = targetpos * DataConst.ONE_STEP - new Vector2(0, DataConst.TUNING_BY_PIVOT);
 						position = targetpos;
 						break;
 					}
 				}
 				else if (currentdir == Direction.LEFT)
 				{
-					if (transform.position.x < targetpos.x * 48)
+					if (transform.position.x < targetpos.x * DataConst.ONE_STEP)
 					{
-						transform.position = targetpos * 48 - new Vector2(0, 24);
+						transform.position = targetpos * DataConst.ONE_STEP - new Vector2(0, DataConst.TUNING_BY_PIVOT);
 						position = targetpos;
 						break;
 					}
 				}
 				else if (currentdir == Direction.RIGHT)
 				{
-					if (transform.position.x > targetpos.x * 48)
+					if (transform.position.x > targetpos.x * DataConst.ONE_STEP)
 					{                        
-						transform.position = targetpos * 48 - new Vector2(0, 24);
+						transform.position = targetpos * DataConst.ONE_STEP - new Vector2(0, DataConst.TUNING_BY_PIVOT);
 						position = targetpos;
 						break;
 					}
