@@ -166,24 +166,24 @@ namespace Devildom
                 }
                 bossName.position = UIControl.GetInstance().WorldToUIPoint(this.transform.position + new Vector3(0, 130));
             }
-            int v = 3;
+            int bossType = 3;
             if (boss&&level<=45)
             {
-                v = GameManager.Instance.monsterConfig.bossType[enemyId - DataConst.Monster_Num];
+                bossType = GameManager.Instance.monsterConfig.bossType[enemyId - DataConst.Monster_Num];
             }
-            if ( boss && v == 1)
+            if ( boss && bossType == 1)
             {
                 Skill1.gameObject.SetActive(true);
                 hardAttack = true;
                 Skill1.sprite = Resources.Load<GameObject>("devildom/Prefabs/Skill/skill6").GetComponent<Image>().sprite;
             }
-            else if (boss&&v == 2)
+            else if (boss&&bossType == 2)
             {
                 Skill1.gameObject.SetActive(true);
                 avoidAttack = true;
                 Skill1.sprite = Resources.Load<GameObject>("devildom/Prefabs/Skill/skill5").GetComponent<Image>().sprite;
             }
-            else if (boss && v == 3)
+            else if (boss && bossType == 3)
             {
                 Skill1.gameObject.SetActive(true);
                 Skill2.gameObject.SetActive(true);
