@@ -48,7 +48,7 @@ namespace Devildom
 			}
 			else if (bomb)
 			{
-				GameObject bombObject = (GameObject)Instantiate(Resources.Load<GameObject>("devildom/Prefabs/bomb"));
+				GameObject bombObject = Instantiate(Resources.Load<GameObject>("devildom/Prefabs/bomb"));
 				bombObject.transform.SetParent(map.obticalstrans);
 				bombObject.transform.position = new Vector2(x * DataConst.ONE_STEP, y * DataConst.ONE_STEP);
 				bombObject.GetComponent<SpriteRenderer>().sortingOrder = 500 - y * 10 + 1;
