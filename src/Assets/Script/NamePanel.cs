@@ -81,8 +81,7 @@ return _instance;
 		RandName ();
 	}
 	void RandName(){
-		string name = name01list [Random.Range (0, name01list.Count)] + name02list [Random.Range (0, name02list.Count)];
-		input.text = name;
+		input.text = name01list [Random.Range (0, name01list.Count)] + name02list [Random.Range (0, name02list.Count)];
 		if (first) {
 			first = false;
 			return;
