@@ -97,18 +97,18 @@ namespace Devildom
                 }
             }
             infolist.Reverse();
-            TopInfo info2 = new TopInfo();
-            info2.id = selfrank;
-            info2.name = myname;
-            info2.score = myscore;
-            infolist.Add(info2);
+            TopInfo selfInfo = new TopInfo();
+            selfInfo.id = selfrank;
+            selfInfo.name = myname;
+            selfInfo.score = myscore;
+            infolist.Add(selfInfo);
             for(int i = selfrank - 1;i < ranklist.Count;i ++)
             {
-                TopInfo info3 = new TopInfo();
-                info3.id = i + 2;
-                info3.name = ranklist[i].name;
-                info3.score = ranklist[i].score;
-                infolist.Add(info3);
+                TopInfo belowInfo = new TopInfo();
+                belowInfo.id = i + 2;
+                belowInfo.name = ranklist[i].name;
+                belowInfo.score = ranklist[i].score;
+                infolist.Add(belowInfo);
                 if(infolist.Count >= 3)
                 {
                     break;
@@ -144,18 +144,18 @@ namespace Devildom
                 }
             }
             infolist.Reverse();
-            TopInfo info2 = new TopInfo();
-            info2.id = selfrank;
-            info2.name = myname;
-            info2.score = myscore;
-            infolist.Add(info2);
+            TopInfo selfInfo = new TopInfo();
+            selfInfo.id = selfrank;
+            selfInfo.name = myname;
+            selfInfo.score = myscore;
+            infolist.Add(selfInfo);
             for (int i = selfrank - 1; i < ranklist2.Count; i++)
             {
-                TopInfo info3 = new TopInfo();
-                info3.id = i + 2;
-                info3.name = ranklist2[i].name;
-                info3.score = ranklist2[i].score;
-                infolist.Add(info3);
+                TopInfo belowInfo = new TopInfo();
+                belowInfo.id = i + 2;
+                belowInfo.name = ranklist2[i].name;
+                belowInfo.score = ranklist2[i].score;
+                infolist.Add(belowInfo);
                 if (infolist.Count >= 3)
                 {
                     break;
