@@ -11,13 +11,13 @@ namespace Devildom {
 		const float battleTime = 0.8f;//how long a battle number stays (a side attacks every 1.6 s)
 
 		//Shows text at worldPos (a world point, already raised by the caller for each stackIndex), floats it up and destroys it.
-		//flag2 (equipment) keeps it twice as long; flag and stackIndex change nothing here.
-		public void EnableTips(string text, Vector2 worldPos, bool flag, int stackIndex = 0, bool flag2 = false) {
+		//isEquipment keeps it twice as long; flag and stackIndex change nothing here.
+		public void EnableTips(string text, Vector2 worldPos, bool flag, int stackIndex = 0, bool isEquipment = false) {
 			Text t = GetComponentInChildren<Text>();
 			t.text = text;
 			transform.SetParent(GameManager.Instance.notice);
 			transform.position = UIControl.GetInstance().WorldToUIPoint(worldPos);
-			float time = flag2 ? tipTime * 2 : tipTime;
+			float time = isEquipment ? tipTime * 2 : tipTime;
 			t.DOFade(0, time);
 			transform.DOLocalMoveY(transform.localPosition.y + riseY, time).OnComplete(() => {
 				Destroy(gameObject);

@@ -169,8 +169,7 @@ public class TVBtn : MonoBehaviour {
 	}
 
 	public int[] GetBtnIndex() {
-		int[] indexs = new int[]{IndexX, IndexY};
-		return indexs;
+		return new int[]{IndexX, IndexY};
 	}
 
 	public void SetMyControlUITV(ControlUITV uitv, float scrollsiewintX, float scrollviewintY) {

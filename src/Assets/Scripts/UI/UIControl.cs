@@ -39,18 +39,16 @@ public class UIControl : PanelBase {
 		if(canvas){
 			Vector3 pos = Camera.main.WorldToScreenPoint(worldGo.position);
 			Vector3 temp = canvas.worldCamera.ScreenToWorldPoint(pos);
-			Vector3 wantedPos = new Vector3(temp.x, temp.y, canvas.transform.position.z);
-			return wantedPos;
+			return new Vector3(temp.x, temp.y, canvas.transform.position.z);
 		}
 		return Vector3.zero;
 	}
 
-	public Vector3 WorldToUIPoint(Vector3 worldGo){
+	public Vector3 WorldToUIPoint(Vector3 worldPos){
 		if(canvas){
-			Vector3 pos = Camera.main.WorldToScreenPoint(worldGo);
+			Vector3 pos = Camera.main.WorldToScreenPoint(worldPos);
 			Vector3 temp = canvas.worldCamera.ScreenToWorldPoint(pos);
-			Vector3 wantedPos = new Vector3(temp.x, temp.y, canvas.transform.position.z);
-			return wantedPos;
+			return new Vector3(temp.x, temp.y, canvas.transform.position.z);
 		}
 		return Vector3.zero;
 
