@@ -327,7 +327,7 @@ namespace Devildom
             }
             if (size == null)
             {
-                size = new float[9];
+                size = new float[DataConst.Boss_Num];
             }
             for (int i = 0; i < size.Length; i++)
             {
