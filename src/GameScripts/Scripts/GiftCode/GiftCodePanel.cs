@@ -32,7 +32,7 @@ namespace Devildom
             if (GSDK.Instance.GSDKChannelName == "cyberTV" || GSDK.Instance.GSDKChannelName == "leTV" || GSDK.Instance.GSDKChannelName == "eGameINTV" || GSDK.Instance.GSDKChannelName == "tjltINTV" || GSDK.Instance.GSDKChannelName == "tjltTV" || GSDK.Instance.GSDKChannelName == "eGameTV" || GSDK.Instance.GSDKChannelName == "domyTV")
             {
                 t.FindChild("main").localPosition = Vector3.zero; 
-                (t.FindChild("code") as Transform).gameObject.SetActive(false);
+                t.FindChild("code").gameObject.SetActive(false);
             }
 
         }
@@ -68,13 +68,11 @@ namespace Devildom
                   if(gift_type == 1)
                   {
                      GameManager .Instance.savedata.SetGold(GameManager.Instance.savedata.gold+num);
-                      string des = "恭喜您获得"+num+"金币";
-                      GameManager.Instance.ShowNotice(des); 
+                      GameManager.Instance.ShowNotice("恭喜您获得"+num+"金币"); 
                   }else if(gift_type == 2)
                   {
                       GameManager.Instance.savedata.SetDiomend(GameManager.Instance.savedata.diomend+num);
-                      string des = "恭喜您获得"+num+"钻石";
-                     GameManager.Instance.ShowNotice(des);
+                     GameManager.Instance.ShowNotice("恭喜您获得"+num+"钻石");
                   }
 
 

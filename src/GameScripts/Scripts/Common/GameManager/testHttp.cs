@@ -58,7 +58,7 @@ public class testHttp
     public void Get(string url, System.Action<string> action)
     {
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);//把Get中相关信息push进requet
-        IAsyncResult asyncResult = request.BeginGetResponse(GetResponseCallback, new HttpGetStringQueueInfo(request, action));//创建异步访问，GetResponseCallback为回调函数
+        request.BeginGetResponse(GetResponseCallback, new HttpGetStringQueueInfo(request, action));//创建异步访问，GetResponseCallback为回调函数
     }
 
     void Update()
@@ -235,8 +235,7 @@ public class testHttp
                 returndate["staut"] =statu;
                 if (statu == 1)
                 {
-                    string NewAccountID = json["data"]["accountID"].ToString();
-                    returndate["AccountID"] = NewAccountID;
+                    returndate["AccountID"] = json["data"]["accountID"].ToString();
                     backAction(returndate);
                 }
                 else if (statu == -2)
