@@ -108,7 +108,7 @@ Console.WriteLine("game server stand-in on http://127.0.0.1:" + port + ", " + co
 app.Run();
 return 0;
 
-// md5 as testHttp.GetMD5HashFromFile: lowercase hex of the UTF-8 bytes
+// md5 as testHttp.GetMD5Hash: lowercase hex of the UTF-8 bytes
 static bool TokenOk(string token, string signed) {
 	string md5 = Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(signed)));
 	return string.Equals(token, md5, StringComparison.OrdinalIgnoreCase);

@@ -107,7 +107,7 @@ public class testHttp
         return (int)(time - startTime).TotalSeconds;
     }
     //MD5加密
-    public static string GetMD5HashFromFile(String input)
+    public static string GetMD5Hash(String input)
     {
         //创建MD5对象
         MD5 md5Hasher = MD5.Create();
@@ -160,7 +160,7 @@ public class testHttp
 
             string md5data = "account" + where.ToString() + time + key;
          
-            string md5 = GetMD5HashFromFile(md5data);
+            string md5 = GetMD5Hash(md5data);
 
             string url = baseurl + "api/getdata1?TableName=account&Where="+Uri.EscapeDataString(where.ToString())+"&time="+time+"&token="+md5;
             Debug.Log(" getsave url:"+url);
@@ -221,7 +221,7 @@ public class testHttp
 
             
             string time = ConvertDateTimeInt(System.DateTime.Now).ToString();
-            string token = GetMD5HashFromFile(accoutName + time + key);
+            string token = GetMD5Hash(accoutName + time + key);
             string url = baseurl + "account/createrole?AccountName=" + Uri.EscapeDataString(accoutName) + "&time=" + time + "&token=" + token;
             Debug.Log("提交创建新角色" + url);
             GetInstance().Get(url, delegate(string doc)
