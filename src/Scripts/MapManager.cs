@@ -366,7 +366,7 @@ namespace Devildom
             }
             if (Walls[(int)temppos.x, (int)temppos.y].wallType == WallType.OUT_Wall)
                 return false;
-            bool pddx = false;
+            bool onEntrance = false;
 			for (int i = inititemlist.Count-1; i >=0; i--)
 			{
                 if ((inititemlist[i] != null && inititemlist[i].gameObject.activeSelf && inititemlist[i].pos == temppos) || (inititemlist[i].maptype==MapType.NPC&& (inititemlist[i] as Npc).npcType==NpcType.Rank&&(inititemlist [i].pos == temppos|| inititemlist[i].pos == temppos+Vector2.left ||inititemlist[i].pos == temppos+Vector2.right)))
@@ -452,9 +452,9 @@ namespace Devildom
                     else if(inititemlist[i].maptype==MapType.Entrance)
                     {
                         entranceType = (inititemlist[i] as Entrance).entranceType;  
-                        pddx = true;                      
+                        onEntrance = true;                      
                     }
-                    if (!pddx&&inititemlist[i].maptype == MapType.Trap)
+                    if (!onEntrance&&inititemlist[i].maptype == MapType.Trap)
 					{
                         tempTrap = inititemlist[i] as Trap;
 					}
@@ -467,14 +467,14 @@ namespace Devildom
 		private Map GetMapConfig(int level)
 		{
             Map temp = new Map();
-            int rd = level / 3 + 1;
-            int rd1 = level / 3 + 4;
+            int minRoom = level / 3 + 1;
+            int maxRoom = level / 3 + 4;
             if (level >= 20)
             {
-                rd = 6;
-                rd1 = 16;
+                minRoom = 6;
+                maxRoom = 16;
             }
-            switch (Random.Range(rd, rd1))
+            switch (Random.Range(minRoom, maxRoom))
             {
                 case 11:
                     temp.x = mapConfig.room11x;
@@ -1405,9 +1405,9 @@ for (int i = 1; i <= 23; i++)
 				}
 				else if(i==3)
 				{
-                    bool hoit = true ;
+                    bool searching = true ;
                     //XY坐标赋值
-                    while (hoit)
+                    while (searching)
                     {
                         switch (tempRandom)
                         {
@@ -1463,7 +1463,7 @@ for (int i = 1; i <= 23; i++)
                         if (flag[tempX, tempY] == 0)
                         {
                             flag[tempX, tempY] = 6;
-                            hoit = false;
+                            searching = false;
                             CreateEntrance(new Vector2(tempX, tempY));
 							//5层生成Boss
 					if (level%5==4)
@@ -1515,9 +1515,9 @@ for (int i = 1; i <= 23; i++)
                     if (superIndex > 1f)
                     {
                         superIndex--;
-                        bool hoit1 = true;
+                        bool searching = true;
                         //XY坐标赋值
-                        while (hoit1)
+                        while (searching)
                         {
                             switch (tempRandom)
                             {
@@ -1572,7 +1572,7 @@ for (int i = 1; i <= 23; i++)
                             }
                             if (flag[tempX, tempY] == 0)
                             {
-                                hoit1 = false;
+                                searching = false;
                                 flag[tempX, tempY] = 5;
                                 flag[tempX - 1, tempY] = 5;
                                 flag[tempX+1, tempY] = 5;
@@ -1753,23 +1753,23 @@ for (int i = 1; i <= 23; i++)
                     mapBlock[tempX, tempY] = temp.GetComponent<Obtical>();
                 }
             }
-			int tije = DataConst.Item_Num+Random.Range(0, 6);
+			int itemnum = DataConst.Item_Num+Random.Range(0, 6);
             if (level < 15)
-                tije = 3 + level / 3;
+                itemnum = 3 + level / 3;
             //物品分配
 #region 物品分配
             tempRandom = Random.Range(GameManager.Instance.itemConfig.itemRate[2] + 1, GameManager.Instance.itemConfig.itemRate[7] + 1);
             int zhouwei=0;
             bool firstTorch = true;
 
-            while (tije > 0)
+            while (itemnum > 0)
             {//加小火把
 
                 tempX = Random.Range(Mathf.Min(roomWidth1, roomWidth4), Mathf.Max(roomWidth2, roomWidth3) + 1);
                 tempY = Random.Range(Mathf.Min(roomHeight1, roomHeight2), Mathf.Max(roomHeight3, roomHeight4) + 1);
                 //添加了障碍物，玩家黑暗区域，特效区域障碍不可能，玩家照成的
                 if (flag[tempX, tempY] == 0&& flag[tempX - 1, tempY] != 7&& flag[tempX -1, tempY - 1] != 7 && flag[tempX -1, tempY +1] != 7 &&  flag[tempX, tempY - 1] != 7 && flag[tempX, tempY +1] != 7 &&  flag[tempX+ 1, tempY] != 7 && flag [tempX+ 1, tempY - 1] != 7 && flag[tempX+ 1, tempY +1] != 7) {
-					tije--;
+					itemnum--;
 					flag[tempX, tempY] = 10;
                     if (level > 15)
                     {
@@ -2168,9 +2168,9 @@ for (int i = 1; i <= 23; i++)
 		}
         public void DieThrow()
         {
-            int cl = 3;
-            int cl1 = 3;
-            int cl2 = 8;
+            int diamond02Left = 3;
+            int diamond01Left = 3;
+            int diamond00Left = 8;
             dieThrowX = (int)player.targetpos.x;
             dieThrowY=(int)player.targetpos.y;
             if (dieThrowX<16)
@@ -2254,12 +2254,12 @@ for (int i = 1; i <= 23; i++)
                     }
                 }
             }
-            int mooe = 8;
+            int blanksLeft = 8;
 
             for(int i=dieThrowX-4;i<=dieThrowX+4;i++){
                 for(int j=dieThrowY-4;j<=dieThrowY+4;j++){
-                    if (Random.Range(1, 4) == 1 && mooe > 0)
-                        mooe--;
+                    if (Random.Range(1, 4) == 1 && blanksLeft > 0)
+                        blanksLeft--;
                         else
                         {
                             if (i != player.targetpos.x || j != player.targetpos.y)
@@ -2270,18 +2270,18 @@ for (int i = 1; i <= 23; i++)
                         switch (Random.Range(1, 5))
                         {
                             case 1:
-                                if (cl > 0)
+                                if (diamond02Left > 0)
                                 {
-                                    cl -= 1;
+                                    diamond02Left -= 1;
                                     ThrowItem(new Vector2(i, j), 6, 0, 0, true, 0);
                                 }
                                 else
                                     ThrowItem(new Vector2(i, j), 9, 0, 0, true, 0);
                                 break;
                             case 2:
-                                if (cl1 > 0)
+                                if (diamond01Left > 0)
                                 {
-                                    cl1 -= 1;
+                                    diamond01Left -= 1;
                                     ThrowItem(new Vector2(i, j), 7, 0, 0, true, 0);
                                 }
                                 else
@@ -2289,10 +2289,10 @@ for (int i = 1; i <= 23; i++)
                                 break;
                             case 3:
                             case 4:
-                                if (cl2 > 0)
+                                if (diamond00Left > 0)
                                 {
                                     ThrowItem(new Vector2(i, j), 8, 0, 0, true, 0);
-                                    cl2 -= 1;
+                                    diamond00Left -= 1;
                                 }
                                 else
                                     ThrowItem(new Vector2(i, j), 9, 0, 0, true, 0);
@@ -2317,7 +2317,7 @@ for (int i = 1; i <= 23; i++)
 					continue;
 					                                
                     }
-                            mooe--;
+                            blanksLeft--;
                         }
                 }
             }
@@ -2409,10 +2409,10 @@ for (int i = 1; i <= 23; i++)
                     }
                 }
             }
-            int boc = 1;
-            int bof = 1;
-            int boh = 1;
-            int boi = 1;
+            int coin02Left = 1;
+            int coin01Left = 1;
+            int hpLeft = 1;
+            int chestLeft = 1;
             for (int i = tempNumber - 1; i <= tempNumber + 1; i++)
             {
                 for (int j = tempNumber1 - 1; j <= tempNumber1 + 1; j++)
@@ -2427,34 +2427,34 @@ for (int i = 1; i <= 23; i++)
                             switch (Random.Range(1, 5))
                             {
                                 case 1:
-                                    if (boc > 0)
+                                    if (coin02Left > 0)
                                     {
-                                        boc -= 1;
+                                        coin02Left -= 1;
                                         ThrowItem(new Vector2(i, j), 1, 0, 0, true, 0.3f);
                                     }
                                     else
                                         ThrowItem(new Vector2(i, j), 9, 0, 0, true, 0.3f);
                                     break;
                                 case 2:
-                                    if (bof > 0)
+                                    if (coin01Left > 0)
                                     {
-                                        bof -= 1;
+                                        coin01Left -= 1;
                                         ThrowItem(new Vector2(i, j), 4, 0, 0, true, 0.3f);
                                     }
                                     else
                                         ThrowItem(new Vector2(i, j), 9, 0, 0, true, 0.3f);
                                     break;
                                 case 3:
-                                    if (boh > 0)
+                                    if (hpLeft > 0)
                                     {
-                                        boh -= 1;
+                                        hpLeft -= 1;
                                         ThrowItem(new Vector2(i, j), -5, 0, 0, true, 0.5f);
                                     }
                                     else
                                         ThrowItem(new Vector2(i, j), 9, 0, 0, true, 0.5f);
                                     break;
                                 case 4:
-                                    if (boi > 0)
+                                    if (chestLeft > 0)
                                     {
                                         switch ((GameManager.Instance.levelTower + 1) / 20)
                                         {
@@ -2491,7 +2491,7 @@ for (int i = 1; i <= 23; i++)
                                                     ThrowItem(new Vector2(i, j), -sc, 0, 0, true, 0.1f);
                                                 break;
                                         }
-                                        boi -= 1;
+                                        chestLeft -= 1;
                                     }
                                     else
                                         ThrowItem(new Vector2(i, j), 9, 0, 0, true, 0.5f);
