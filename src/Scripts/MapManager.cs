@@ -2767,24 +2767,24 @@ for (int i = 1; i <= 23; i++)
         //炸弹特效
         public void BombEffect(Vector2 pos)
         {
-            int wall = 0;
+            int enemiesHit = 0;
             for (int i = enemyList.Count-1; i >=0; i--)
             {
                 if (enemyList[i] != null&&!enemyList[i].inTheBox && !enemyList[i].die &&Vector2.Distance(enemyList[i].transform.position+new Vector3(0,24,0),pos*48) <120)
                 {
                     enemyList[i].Bomb(false);
-                    wall++;
+                    enemiesHit++;
                 }
             }
-            bool die = false;
+            bool playerHit = false;
             if (Vector2.Distance(player.transform.position + new Vector3(0, 24, 0), pos * 48) < 120)
                 {
                     GameManager.Instance.BeDamaged(false);
-                    die = true;
+                    playerHit = true;
                 }
        
-            if (wall != 0)
-                GameManager.Instance.BombEnemy(wall,die);
+            if (enemiesHit != 0)
+                GameManager.Instance.BombEnemy(enemiesHit,playerHit);
             for (int i =(int)pos.x-2; i<=pos.x+2; i++)
             {
                 for (int j = (int)pos.y-2; j <=pos.y+2;j++)
