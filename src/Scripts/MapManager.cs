@@ -223,7 +223,7 @@ namespace Devildom
              // 主场景
              mainCity = GameObject.Find("MainCity").transform;
              roles = mainCity.FindChild("Role").GetComponentsInChildren<Npc>();
-             for (int i = 0; i < 8;i++)
+             for (int i = 0; i < DataConst.CharacterNum;i++)
                  if (PlayerPrefs.GetInt("devildom_characterHave" + i,0) == 1)
                      roles[i].GetComponent<SpriteRenderer>().color = Color.white;
              goldShop = mainCity.Find("goldShop").GetComponent<Npc>();
@@ -2332,11 +2332,11 @@ for (int i = 1; i <= 23; i++)
             {
                 if (tempNumber1 <11)
                 {
-                    while (tempNumber < (int)roomWidth1 + 1)
+                    while (tempNumber < roomWidth1 + 1)
                     {
                         tempNumber++;
                     }
-                    while (tempNumber1 < (int)roomHeight1 + 1)
+                    while (tempNumber1 < roomHeight1 + 1)
                     {
                         tempNumber1++;
                     }
@@ -2422,7 +2422,7 @@ for (int i = 1; i <= 23; i++)
                         && !enemyWall[i, j]&&!(itemlist[i,j] is Entrance) && !(itemlist[i, j] is Trap))
                     {
                     if (itemlist[i, j] == null || (itemlist[i, j] != null && itemlist[i, j] is Item 
-                        && (int)(itemlist[i, j] as Item).itemtype != 0 && (itemlist[i, j] as Item).itemtype != ItemType.DEFENSE && (itemlist[i, j] as Item).itemtype != ItemType.RING && (itemlist[i, j] as Item).itemtype != ItemType.WEAPON))
+                        && (itemlist[i, j] as Item).itemtype != ItemType.Chest && (itemlist[i, j] as Item).itemtype != ItemType.DEFENSE && (itemlist[i, j] as Item).itemtype != ItemType.RING && (itemlist[i, j] as Item).itemtype != ItemType.WEAPON))
                     {
                             switch (Random.Range(1, 5))
                             {

@@ -27,7 +27,7 @@ namespace Devildom
         {
             MapManager.Instance.BombEffect(pos);
             AudioManager.Instance.PlayEffectMusic("baozha", 0f, 1f);
-            GameObject Effect = (GameObject)Instantiate(bombEffectPrefab, transform);
+            GameObject Effect = Instantiate(bombEffectPrefab, transform);
             Effect.transform.localPosition = new Vector2(-4, 12);
             Effect.transform.SetParent(MapManager.Instance.obticalstrans);
             Effect.transform.localScale = new Vector3(360f, 400f, 0f);
