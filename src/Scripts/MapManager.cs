@@ -265,7 +265,7 @@ namespace Devildom
              {
                  for (int j = 0; j < DataConst.COLS; j++)
                  {
-                     temp = (GameObject)Instantiate(wallPrefab);
+                     temp = Instantiate(wallPrefab);
                      temp.transform.SetParent(transform);
                      temp.transform.localPosition = new Vector2(48 * j, 48 * i);
                      Walls[j, i] = temp.GetComponent<Wall>();
@@ -549,7 +549,7 @@ namespace Devildom
         }
 	    public void CreateEntrance()
 	    {
-            temp = (GameObject)Instantiate(entrancePrefab);
+            temp = Instantiate(entrancePrefab);
             temp.transform.position = new Vector3(720, 480, 0);
             temp.GetComponent<Entrance>().Init(EntranceType.Tower, new Vector2(15, 10),false);
             inititemlist.Add(temp.GetComponent<Entrance>());
@@ -919,7 +919,7 @@ for (int i = 1; i <= 23; i++)
 						else
 						{
 							flag[16-map.x[j], 11 - map.y[j]]=2;
-							temp = (GameObject)Instantiate(obticalPrefab);
+							temp = Instantiate(obticalPrefab);
                             obticals[16-map.x[j], 11 - map.y[j]] = true;
 							temp.transform.SetParent(obticalstrans);
 							temp.transform.localPosition = new Vector2(48 * (16-map.x[j]), 48 * (11 - map.y[j]));
@@ -970,7 +970,7 @@ for (int i = 1; i <= 23; i++)
                         else
                         {
                             flag[16 + map.x[j], 11 - map.y[j]] = 2;
-                            temp = (GameObject)Instantiate(obticalPrefab);
+                            temp = Instantiate(obticalPrefab);
                             obticals[16 + map.x[j], 11 - map.y[j]] = true;
                             temp.transform.SetParent(obticalstrans);
                             temp.transform.localPosition = new Vector2(48 * (16 + map.x[j]),
@@ -1021,7 +1021,7 @@ for (int i = 1; i <= 23; i++)
                         else
                         {
                             flag[16 + map.x[j], 11 + map.y[j]] = 2;
-                            temp = (GameObject)Instantiate(obticalPrefab);
+                            temp = Instantiate(obticalPrefab);
                             obticals[16 + map.x[j], 11 + map.y[j]] = true;
                             temp.transform.SetParent(obticalstrans);
                             temp.transform.localPosition = new Vector2(48 * (16 + map.x[j]),
@@ -1072,7 +1072,7 @@ for (int i = 1; i <= 23; i++)
                         else
                         {
                             flag[16 - map.x[j], 11 + map.y[j]] = 2;
-                            temp = (GameObject)Instantiate(obticalPrefab);
+                            temp = Instantiate(obticalPrefab);
                             obticals[16 - map.x[j], 11 + map.y[j]] = true;
                             temp.transform.SetParent(obticalstrans);
                             temp.transform.localPosition = new Vector2(48 * (16 - map.x[j]),
@@ -1219,7 +1219,7 @@ for (int i = 1; i <= 23; i++)
                       //出生给个宝箱
                       if (this.first && !CeShiBaoXiang)
                       {
-                          temp = (GameObject)Instantiate(weaponChestPrefab);
+                          temp = Instantiate(weaponChestPrefab);
                           temp.transform.SetParent(itemstrans);
                           temp.transform.localPosition = new Vector2(48 * (tempX + 1), 48 * tempY);
                           temp.GetComponent<Item>().pos = new Vector2(tempX + 1, tempY);
@@ -1261,7 +1261,7 @@ for (int i = 1; i <= 23; i++)
                         for (int p =10; p <= 22;p++){
                             for (int q = 6; q <= 16;q++)
                             {
-                                temp = (GameObject)Instantiate(chestPrefabs[ChestLevel]);
+                                temp = Instantiate(chestPrefabs[ChestLevel]);
                                 temp.transform.SetParent(itemstrans);
                                 temp.transform.localPosition = new Vector2(48 * p, 48 * q);
                                 temp.GetComponent<Item>().pos = new Vector2(p, q);
@@ -1389,7 +1389,7 @@ for (int i = 1; i <= 23; i++)
                             tempRandom = 1;
                         if (GameManager.Instance.characterIndex > 3 && tempRandom == 0) tempRandom = 1;
                         flag[tempX, tempY] = 3;
-                        temp = (GameObject)Instantiate(chestPrefabs[tempRandom]);
+                        temp = Instantiate(chestPrefabs[tempRandom]);
 						temp.transform.SetParent(itemstrans);
 						temp.transform.localPosition = new Vector2 (48*tempX,48*tempY);
                         temp.GetComponent<Item>().pos = new Vector2 (tempX,tempY);
@@ -1578,7 +1578,7 @@ for (int i = 1; i <= 23; i++)
                                 flag[tempX+1, tempY] = 5;
                                 flag[tempX, tempY+1] = 5;
                                 flag[tempX, tempY-1] = 5;
-                                temp = (GameObject)Instantiate(monsterSuper);
+                                temp = Instantiate(monsterSuper);
                                 temp.transform.SetParent(enemystrans);
                                 temp.transform.position = new Vector2(48 * tempX, 48 * tempY - 24);
                                 temp.GetComponentInChildren<Enemy>().pos = new Vector2(tempX, tempY);
@@ -1645,7 +1645,7 @@ for (int i = 1; i <= 23; i++)
                             tempRandom = 1;
                         if (GameManager.Instance.characterIndex > 3 && tempRandom == 0) tempRandom = 1;
                         flag[tempX, tempY] = 3;
-                        temp = (GameObject)Instantiate(chestPrefabs[tempRandom]);
+                        temp = Instantiate(chestPrefabs[tempRandom]);
                         temp.transform.SetParent(itemstrans);
                         temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
 						temp.GetComponent<Item>().pos = new Vector2 (tempX,tempY);
@@ -1667,7 +1667,7 @@ for (int i = 1; i <= 23; i++)
 				if(Random.Range(0,4)!=0&&j>Mathf.Max(roomWidth1,roomWidth4)&&j<Mathf.Min(roomWidth2,roomWidth3))
 				{
 					flag[j, 11] = 2;
-					temp = (GameObject)Instantiate(obticalPrefab);
+					temp = Instantiate(obticalPrefab);
 					obticals[j, 11] = true;
 					temp.transform.SetParent(obticalstrans);
 					temp.transform.localPosition = new Vector2(48 * j, 48*11);
@@ -1697,7 +1697,7 @@ for (int i = 1; i <= 23; i++)
                 if (Random.Range(0, 4) != 0 && j>Mathf.Max(roomHeight1,roomHeight2)&&j<Mathf.Min(roomHeight3,roomHeight4))
                 {
                     flag[16, j] = 2;
-                    temp = (GameObject)Instantiate(obticalPrefab);
+                    temp = Instantiate(obticalPrefab);
                     temp.transform.SetParent(obticalstrans);
                     obticals[16, j] = true;
                     temp.transform.localPosition = new Vector2(48 * 16, 48 * j);
@@ -1742,7 +1742,7 @@ for (int i = 1; i <= 23; i++)
                 if (flag[tempX, tempY] == 1)
                 {
                     flag[tempX, tempY] = 2;
-                    temp=(GameObject)Instantiate (obticalPrefab);
+                    temp=Instantiate (obticalPrefab);
                     temp.transform.SetParent(obticalstrans);
 					temp.transform.localPosition = new Vector2(48 *tempX, 48 * tempY);
 					temp.GetComponent<Obtical>().pos = new Vector2 (tempX,tempY);
@@ -1780,21 +1780,21 @@ for (int i = 1; i <= 23; i++)
                             if (firstTorch)
                             {
                                 if (Random.Range(0, 100) < 90)
-                                    temp = (GameObject)Instantiate(torch00Prefab);
-                                else temp = (GameObject)Instantiate(torch01Prefab);
+                                    temp = Instantiate(torch00Prefab);
+                                else temp = Instantiate(torch01Prefab);
                                 firstTorch = false;
                             }
                             else
-                                temp = (GameObject)Instantiate(coin00Prefab);
+                                temp = Instantiate(coin00Prefab);
                         }//加小火把
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[2] && tempRandom <= GameManager.Instance.itemConfig.itemRate[3])
                         {
                             //物品是血上限四个，是血上限和小火把都行的，或者对应类型的，总共数量不能大于上限
                             zhouwei++;
                             if (zhouwei <= 2)
-                                temp = (GameObject)Instantiate(hpPrefabs[0]);
+                                temp = Instantiate(hpPrefabs[0]);
                             else
-                                temp = (GameObject)Instantiate(coin00Prefab);
+                                temp = Instantiate(coin00Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[3] && tempRandom <= GameManager.Instance.itemConfig.itemRate[4])
                         {
@@ -1803,9 +1803,9 @@ for (int i = 1; i <= 23; i++)
                             else
                                 zhouwei++;
                             if (zhouwei <= 2)
-                                temp = (GameObject)Instantiate(hpPrefabs[1]);
+                                temp = Instantiate(hpPrefabs[1]);
                             else
-                                temp = (GameObject)Instantiate(coin00Prefab);
+                                temp = Instantiate(coin00Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[4] && tempRandom <= GameManager.Instance.itemConfig.itemRate[5])
                         {
@@ -1814,9 +1814,9 @@ for (int i = 1; i <= 23; i++)
                             else
                                 zhouwei++;
                             if (zhouwei <= 2)
-                                temp = (GameObject)Instantiate(hpPrefabs[2]);
+                                temp = Instantiate(hpPrefabs[2]);
                             else
-                                temp = (GameObject)Instantiate(coin01Prefab);
+                                temp = Instantiate(coin01Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[5] && tempRandom <= GameManager.Instance.itemConfig.itemRate[6])
                         {
@@ -1825,9 +1825,9 @@ for (int i = 1; i <= 23; i++)
                             else
                                 zhouwei++;
                             if (zhouwei <= 2)
-                                temp = (GameObject)Instantiate(hpPrefabs[3]);
+                                temp = Instantiate(hpPrefabs[3]);
                             else
-                                temp = (GameObject)Instantiate(coin01Prefab);
+                                temp = Instantiate(coin01Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[6] && tempRandom <= GameManager.Instance.itemConfig.itemRate[7])
                         {
@@ -1836,29 +1836,29 @@ for (int i = 1; i <= 23; i++)
                             else
                                 zhouwei++;
                             if (zhouwei <= 2)
-                                temp = (GameObject)Instantiate(hpPrefabs[4]);
+                                temp = Instantiate(hpPrefabs[4]);
                             else
-                                temp = (GameObject)Instantiate(coin01Prefab);
+                                temp = Instantiate(coin01Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[7] && tempRandom <= GameManager.Instance.itemConfig.itemRate[8])
                         {
-                            temp = (GameObject)Instantiate(coin00Prefab);
+                            temp = Instantiate(coin00Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[8] && tempRandom <= GameManager.Instance.itemConfig.itemRate[9])
-                            temp = (GameObject)Instantiate(coin01Prefab);
+                            temp = Instantiate(coin01Prefab);
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[9] && tempRandom <= GameManager.Instance.itemConfig.itemRate[10])
                         {
                             if (GameManager.Instance.itempay)
-                                temp = (GameObject)Instantiate(coin00Prefab);
+                                temp = Instantiate(coin00Prefab);
                             else
-                                temp = (GameObject)Instantiate(diamond00Prefab);
+                                temp = Instantiate(diamond00Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[10] && tempRandom <= GameManager.Instance.itemConfig.itemRate[11])
                         {
                             if (GameManager.Instance.itempay)
-                                temp = (GameObject)Instantiate(coin01Prefab);
+                                temp = Instantiate(coin01Prefab);
                             else
-                                temp = (GameObject)Instantiate(diamond01Prefab);
+                                temp = Instantiate(diamond01Prefab);
                         }
                     }
                     else
@@ -1868,20 +1868,20 @@ for (int i = 1; i <= 23; i++)
                             if (firstTorch)
                             {
                                 if (Random.Range(0, 100) < 96)
-                                    temp = (GameObject)Instantiate(torch00Prefab);
-                                else temp = (GameObject)Instantiate(torch01Prefab);
+                                    temp = Instantiate(torch00Prefab);
+                                else temp = Instantiate(torch01Prefab);
                                 firstTorch = false;
                             }
                             else
-                                temp = (GameObject)Instantiate(coin00Prefab);
+                                temp = Instantiate(coin00Prefab);
                         }//加小火把
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[2] && tempRandom <= GameManager.Instance.itemConfig.itemRate[5])
                         {
                             zhouwei++;
                             if (zhouwei <= 2)
-                                temp = (GameObject)Instantiate(hpPrefabs[0]);
+                                temp = Instantiate(hpPrefabs[0]);
                             else
-                                temp = (GameObject)Instantiate(coin00Prefab);
+                                temp = Instantiate(coin00Prefab);
                         }
                         else if (tempRandom > GameManager.Instance.itemConfig.itemRate[5] && tempRandom <= GameManager.Instance.itemConfig.itemRate[7])
                         {
@@ -1890,12 +1890,12 @@ for (int i = 1; i <= 23; i++)
                             else
                                 zhouwei++;
                             if (zhouwei <= 2)
-                                temp = (GameObject)Instantiate(hpPrefabs[1]);
+                                temp = Instantiate(hpPrefabs[1]);
                             else
-                                temp = (GameObject)Instantiate(coin00Prefab);
+                                temp = Instantiate(coin00Prefab);
                         }
                         else
-                            temp = (GameObject)Instantiate(coin00Prefab);
+                            temp = Instantiate(coin00Prefab);
                     }
                     temp.transform.SetParent (itemstrans);
 					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
@@ -1958,7 +1958,7 @@ for (int i = 1; i <= 23; i++)
 					flag[tempX, tempY] = 2;
 					//出现障碍物
 					wallnum --;
-					temp = (GameObject)Instantiate(obticalPrefab);
+					temp = Instantiate(obticalPrefab);
 					temp.transform.SetParent(obticalstrans);
 					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
 						temp.GetComponent<Obtical>().pos = new Vector2 (tempX,tempY);
@@ -1974,11 +1974,11 @@ for (int i = 1; i <= 23; i++)
                         {			//宽容
                 if(tempRandom>=0&&tempRandom<DataConst.Little_Gold_Rate)
                                                 {							//小金币
-                                    barrel = (GameObject)Instantiate (coin00Prefab);
+                                    barrel = Instantiate (coin00Prefab);
                                 }
                             else if(tempRandom>=DataConst.Little_Gold_Rate&&tempRandom<DataConst.Little_Diamond_Rate)
                                 {						//小钻石
-                                    barrel = (GameObject)Instantiate (diamond00Prefab);
+                                    barrel = Instantiate (diamond00Prefab);
 
                             }
                         }
@@ -1986,17 +1986,17 @@ for (int i = 1; i <= 23; i++)
                         {
                             if (tempRandom >= 0 && tempRandom < DataConst.Little_Gold_Rate_Dandian)
                             {							//小金币
-                                barrel = (GameObject)Instantiate(coin00Prefab);
+                                barrel = Instantiate(coin00Prefab);
                             }
                             else if (tempRandom >= DataConst.Little_Gold_Rate_Dandian && tempRandom < DataConst.Little_Diamond_Rate_Dandian)
                             {						//小钻石
                                 if ((Random.Range(0, (int)(2 * PlayerPrefs.GetFloat("devildom_diamend", 1)))) == 0)
                                 {
-                                    barrel = (GameObject)Instantiate(diamond00Prefab);
+                                    barrel = Instantiate(diamond00Prefab);
                                     temp.GetComponent<Obtical>().coin = true;
                                 }
                                 else
-                                    barrel = (GameObject)Instantiate(coin00Prefab);
+                                    barrel = Instantiate(coin00Prefab);
                             }
                         }
                         barrel.transform.SetParent (itemstrans);
@@ -2046,7 +2046,7 @@ for (int i = 1; i <= 23; i++)
                     else if (shadownum > 0)
                     {
                         shadownum --;
-                        barrel =(GameObject)Instantiate(mysteryPrefab);        
+                        barrel =Instantiate(mysteryPrefab);        
                         barrel.transform.SetParent(trapstrans);
 						barrel.transform.localPosition = new Vector2 (48*tempX,48*tempY);
 						barrel.GetComponent<Item>().pos = new Vector2(tempX, tempY);
@@ -2085,7 +2085,7 @@ for (int i = 1; i <= 23; i++)
 					flag[tempX, tempY] = 8;
 					trapnum--;
 					tempRandom=Random.Range(1,101);
-					temp = (GameObject)Instantiate(trapPrefab);
+					temp = Instantiate(trapPrefab);
 					temp.transform.SetParent(trapstrans);
 					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
 						temp.GetComponent<Trap>().pos=new Vector2(tempX,tempY);
@@ -2113,7 +2113,7 @@ for (int i = 1; i <= 23; i++)
 					flag[tempX, tempY] = 8;
 					mysterynum--;
 					tempRandom=Random.Range(1,101);
-					temp = (GameObject)Instantiate(mysteryPrefab);
+					temp = Instantiate(mysteryPrefab);
 					temp.transform.SetParent(trapstrans);
 					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
 						temp.GetComponent<Item>().pos=new Vector2(tempX, tempY);
@@ -2512,19 +2512,19 @@ for (int i = 1; i <= 23; i++)
                 switch (itemIndex)
                 {
                     case -1://铁宝箱
-                        temp = (GameObject)Instantiate(chestPrefabs[0]);
+                        temp = Instantiate(chestPrefabs[0]);
                         break;
                     case -2://银宝箱
-                        temp = (GameObject)Instantiate(chestPrefabs[1]);
+                        temp = Instantiate(chestPrefabs[1]);
                         break;
                     case -3://金宝箱
-                        temp = (GameObject)Instantiate(chestPrefabs[2]);
+                        temp = Instantiate(chestPrefabs[2]);
                         break;
                     case -4://四级宝箱
-                        temp = (GameObject)Instantiate(chestPrefabs[3]);
+                        temp = Instantiate(chestPrefabs[3]);
                         break;
                     case -5://生命恢复30%
-                        temp = (GameObject)Instantiate(hpPrefabs[0]);
+                        temp = Instantiate(hpPrefabs[0]);
                         break;
                 }
             }
@@ -2533,64 +2533,64 @@ for (int i = 1; i <= 23; i++)
                 switch (itemIndex % 10)
                 {
                     case 1:
-                        temp = (GameObject)Instantiate(coin02Prefab);
+                        temp = Instantiate(coin02Prefab);
                         break;
                     case 2:
                         if (GameManager.Instance.itempay)
-                            temp = (GameObject)Instantiate(diamond01Prefab);
+                            temp = Instantiate(diamond01Prefab);
                         else
-                            temp = (GameObject)Instantiate(diamond02Prefab);
+                            temp = Instantiate(diamond02Prefab);
                         break;
                     case 3:
-                        temp = (GameObject)Instantiate(hpPrefabs[5]);
+                        temp = Instantiate(hpPrefabs[5]);
                         break;
                     case 4:
-                        temp = (GameObject)Instantiate(coin01Prefab);
+                        temp = Instantiate(coin01Prefab);
                         break;
                     case 5:
                         if (GameManager.Instance.itempay)
-                            temp = (GameObject)Instantiate(coin01Prefab);
+                            temp = Instantiate(coin01Prefab);
                         else
-                            temp = (GameObject)Instantiate(diamond01Prefab);
+                            temp = Instantiate(diamond01Prefab);
                         break;
                     case 6:
-                        temp = (GameObject)Instantiate(diamond02Prefab);
+                        temp = Instantiate(diamond02Prefab);
                         break;
                     case 7:
-                        temp = (GameObject)Instantiate(diamond01Prefab);
+                        temp = Instantiate(diamond01Prefab);
                         break;
                     case 8:
-                        temp = (GameObject)Instantiate(diamond00Prefab);
+                        temp = Instantiate(diamond00Prefab);
                         break;
                     case 9:
-                        temp = (GameObject)Instantiate(coin00Prefab);
+                        temp = Instantiate(coin00Prefab);
                         break;
                 }
             }
             else if (itemIndex % 100 / 10 >= 1 && itemIndex % 100 / 10 <= 6)
             {
-                temp = (GameObject)Instantiate(weaponPrefab);         
+                temp = Instantiate(weaponPrefab);         
                 temp.GetComponent<Item>().SetItemIndex(itemIndex, weaponSpriteIndex, 0);
             }//武器
             else if (itemIndex / 10 == 7)
             {
                 if (itemIndex % 10 == 1)
                 {
-                    temp = (GameObject)Instantiate(torch00Prefab);
+                    temp = Instantiate(torch00Prefab);
                 }
                 else
                 {
-                    temp = (GameObject)Instantiate(torch01Prefab);
+                    temp = Instantiate(torch01Prefab);
                 }
             }//火把
             else if (itemIndex % 100 / 10 == 8)
             {
-                temp = (GameObject)Instantiate(defensePrefab);
+                temp = Instantiate(defensePrefab);
                 temp.GetComponent<Item>().SetItemIndex(itemIndex, 0, defenseLevel);
             }//防具
             else if (itemIndex / 10 == 9)
             {
-                temp = (GameObject)Instantiate(ringPrefab);
+                temp = Instantiate(ringPrefab);
                 temp.GetComponent<Item>().SetItemIndex(itemIndex, 0, 0);
             }//图腾
             //通用初始化
@@ -2694,7 +2694,7 @@ for (int i = 1; i <= 23; i++)
         //boss实例
         private GameObject CreateBossByLevel(int level)
 		{
-            return ((GameObject)Instantiate(bossPrefabs[(level / 5) % DataConst.Boss_Num]));
+            return (Instantiate(bossPrefabs[(level / 5) % DataConst.Boss_Num]));
         }
         //怪实例
         private GameObject CreateMonsterByLevel(int level,int index)
@@ -2704,39 +2704,39 @@ for (int i = 1; i <= 23; i++)
 
                 case 0:
                     if(index>= GameManager.Instance.monsterConfig.map1index.Length)
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map1index[Random.Range (0,GameManager.Instance.monsterConfig.map1index.Length)] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map1index[Random.Range (0,GameManager.Instance.monsterConfig.map1index.Length)] - 1]);
                     else
-                    return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map1index[index] - 1]);
+                    return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map1index[index] - 1]);
                 case 1:
                     if (index>= GameManager.Instance.monsterConfig.map2index.Length)
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map2index[Random.Range (0,GameManager.Instance.monsterConfig.map2index.Length)] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map2index[Random.Range (0,GameManager.Instance.monsterConfig.map2index.Length)] - 1]);
                     else
-                    return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map2index[index] - 1]);
+                    return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map2index[index] - 1]);
                 case 2:
                     if (index >= GameManager.Instance.monsterConfig.map3index.Length)
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map3index[Random.Range(0, GameManager.Instance.monsterConfig.map3index.Length)] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map3index[Random.Range(0, GameManager.Instance.monsterConfig.map3index.Length)] - 1]);
                     else
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map3index[index] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map3index[index] - 1]);
                 case 3:
                     if (index >= GameManager.Instance.monsterConfig.map4index.Length)
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map4index[Random.Range(0, GameManager.Instance.monsterConfig.map4index.Length)] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map4index[Random.Range(0, GameManager.Instance.monsterConfig.map4index.Length)] - 1]);
                     else
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map4index[index] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map4index[index] - 1]);
                 case 4:
                     if (index >= GameManager.Instance.monsterConfig.map5index.Length)
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map5index[Random.Range(0, GameManager.Instance.monsterConfig.map5index.Length)] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map5index[Random.Range(0, GameManager.Instance.monsterConfig.map5index.Length)] - 1]);
                     else
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map5index[index] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map5index[index] - 1]);
                 case 5:
                     if (index >= GameManager.Instance.monsterConfig.map6index.Length)
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map6index[Random.Range(0, GameManager.Instance.monsterConfig.map6index.Length)] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map6index[Random.Range(0, GameManager.Instance.monsterConfig.map6index.Length)] - 1]);
                     else
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map6index[index] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map6index[index] - 1]);
                 case 6:
                     if (index >= GameManager.Instance.monsterConfig.map7index.Length)
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map7index[Random.Range(0, GameManager.Instance.monsterConfig.map7index.Length)] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map7index[Random.Range(0, GameManager.Instance.monsterConfig.map7index.Length)] - 1]);
                     else
-                        return (GameObject)Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map7index[index] - 1]);
+                        return Instantiate(monsterPrefabs[GameManager.Instance.monsterConfig.map7index[index] - 1]);
                 default:
 
                     print("配关层数不对");
@@ -3192,7 +3192,7 @@ for (int i = 1; i <= 23; i++)
         //生成次层传送门
     public  void CreateEntrance(Vector2 pos)
 	   {
-            temp = (GameObject)Instantiate(entrancePrefab);
+            temp = Instantiate(entrancePrefab);
             temp.transform.position = new Vector3(pos.x*48, pos.y*48, 0);
             temp.GetComponent<Entrance>().Init(EntranceType.Normal, pos, true);
             inititemlist.Add(temp.GetComponent<Entrance>());
