@@ -1484,22 +1484,22 @@ for (int i = 1; i <= 23; i++)
 						temp.GetComponentInChildren<Enemy>().pos = new Vector2 (tempX,tempY);
 						inititemlist.Add (temp.GetComponentInChildren<Enemy>());
 						enemyList.Add (temp.GetComponentInChildren<Enemy>());
-						int tp=level+(level>34?(level-30)/5*2:0)-(level>=20?7:0) +(level>50?level-50:0)+(level>100?level-100:0);
+						int enemyLevel=level+(level>34?(level-30)/5*2:0)-(level>=20?7:0) +(level>50?level-50:0)+(level>100?level-100:0);
                         if (level >= 2 && level < 4)
-                            tp = 4;
+                            enemyLevel = 4;
 						if(level>=4&&level<9)
-							tp=Random.Range(5,6+1);
+							enemyLevel=Random.Range(5,6+1);
 						if(level>=9&&level<=13)
-							tp=Random.Range(5,6+1);//12
+							enemyLevel=Random.Range(5,6+1);//12
 						if(level>=13&&level<17)
-							tp=Random.Range(6,7+1);//15
+							enemyLevel=Random.Range(6,7+1);//15
 						if(level>=17&&level<18)
-							tp=Random.Range(7,8+1)+1;//19，24
+							enemyLevel=Random.Range(7,8+1)+1;//19，24
 						if(level>=18&&level<20)
-							tp=Random.Range(8,9+1)+1;//19，24
+							enemyLevel=Random.Range(8,9+1)+1;//19，24
                             
                         //层级重新选择
-						temp.GetComponentInChildren<Enemy> ().Init (enemyWall, player,tp,level,tempX,tempY);
+						temp.GetComponentInChildren<Enemy> ().Init (enemyWall, player,enemyLevel,level,tempX,tempY);
                         enemyWall[tempX, tempY] = true;
 								boss = temp.GetComponentInChildren<Enemy>();
 					boss.targetPos = new Vector2 (tempX, tempY);
@@ -1584,9 +1584,9 @@ for (int i = 1; i <= 23; i++)
                                 temp.GetComponentInChildren<Enemy>().pos = new Vector2(tempX, tempY);
                                 inititemlist.Add(temp.GetComponentInChildren<Enemy>());
                                 enemyList.Add(temp.GetComponentInChildren<Enemy>());
-                                int tp = (PlayerPrefs.GetInt("devildom_level") > level? PlayerPrefs.GetInt("devildom_level") : level) +Random.Range(0,2) +(level > 34 ? (level - 30) / 5 : 0) - 10 + (level > 50 ? level - 50 : 0) + (level > 100 ? level - 100 : 0);
+                                int enemyLevel = (PlayerPrefs.GetInt("devildom_level") > level? PlayerPrefs.GetInt("devildom_level") : level) +Random.Range(0,2) +(level > 34 ? (level - 30) / 5 : 0) - 10 + (level > 50 ? level - 50 : 0) + (level > 100 ? level - 100 : 0);
                                 //层级重新选择
-                                temp.GetComponentInChildren<Enemy>().Init(enemyWall, player, tp, level, 0, 0);
+                                temp.GetComponentInChildren<Enemy>().Init(enemyWall, player, enemyLevel, level, 0, 0);
                                 enemyWall[tempX, tempY] = true;
                                 special = temp.GetComponentInChildren<Enemy>();
                             }
@@ -2021,18 +2021,18 @@ for (int i = 1; i <= 23; i++)
 						inititemlist.Add (barrel.GetComponentInChildren<Enemy>());
 						enemyList.Add (barrel.GetComponentInChildren<Enemy> ());
 						int tp1=Random.Range(1,3);
-						int tp=level+tp1-1+(level>34?(level-30)/5*2:0) -(level>=20?9:0)+( level>50 ? level - 50 : 0) + (level > 100 ? level - 100 : 0);
+						int enemyLevel=level+tp1-1+(level>34?(level-30)/5*2:0) -(level>=20?9:0)+( level>50 ? level - 50 : 0) + (level > 100 ? level - 100 : 0);
                         if (level<9)
-                        tp = Random.Range(4, 5+1)+1;
+                        enemyLevel = Random.Range(4, 5+1)+1;
 						if(level>=9&&level<=13)
-						tp=Random.Range(5,6+1)+1;
+						enemyLevel=Random.Range(5,6+1)+1;
 						if(level>=13&&level<17)
-						tp=Random.Range(6,7+1)+1;
+						enemyLevel=Random.Range(6,7+1)+1;
 						if(level>=17&&level<18)
-						tp=Random.Range(7,8+1)+1;
+						enemyLevel=Random.Range(7,8+1)+1;
 						if(level>=18&&level<20)
-						tp=Random.Range(8,9+1)+1;
-						barrel.GetComponentInChildren<Enemy> ().Init (enemyWall, player,tp,level,0,0,tp1);
+						enemyLevel=Random.Range(8,9+1)+1;
+						barrel.GetComponentInChildren<Enemy> ().Init (enemyWall, player,enemyLevel,level,0,0,tp1);
 						barrel.GetComponentInChildren<Enemy>().InTheBox(true);
                         temp.GetComponent<Obtical>().enemy = barrel.GetComponentInChildren<Enemy>();
 						}
@@ -2147,18 +2147,18 @@ for (int i = 1; i <= 23; i++)
 					temp.GetComponentInChildren<Enemy>().pos = new Vector2 (tempX,tempY);
 					inititemlist.Add (temp.GetComponentInChildren<Enemy>());
 					enemyList.Add (temp.GetComponentInChildren<Enemy> ());
-						int tp=level+tp1-1+(level>34?(level-30)/5*2:0) -(level>=20?9:0)+( level>50 ? level - 50 : 0) + (level > 100 ? level - 100 : 0);
+						int enemyLevel=level+tp1-1+(level>34?(level-30)/5*2:0) -(level>=20?9:0)+( level>50 ? level - 50 : 0) + (level > 100 ? level - 100 : 0);
 					 if (level<9)
-						tp=Random.Range(4,5+1);
+						enemyLevel=Random.Range(4,5+1);
 					if(level>=9&&level<=13)
-						tp=Random.Range(5,6+1);
+						enemyLevel=Random.Range(5,6+1);
 					if(level>=13&&level<17)
-						tp=Random.Range(6,7+1);
+						enemyLevel=Random.Range(6,7+1);
 					if(level>=17&&level<18)
-							tp=Random.Range(7,8+1);
+							enemyLevel=Random.Range(7,8+1);
 					if(level>=18&&level<20)
-							tp=Random.Range(8,9+1);
-					temp.GetComponentInChildren<Enemy> ().Init (enemyWall, player,tp,level,0,0,tp1);
+							enemyLevel=Random.Range(8,9+1);
+					temp.GetComponentInChildren<Enemy> ().Init (enemyWall, player,enemyLevel,level,0,0,tp1);
 					enemyWall[tempX, tempY] = true;
 				}
             }     
@@ -2325,87 +2325,87 @@ for (int i = 1; i <= 23; i++)
 		//boss死亡之后的宝箱设定
         public void BossDieThrow(Vector2 pos)
         {
-              int tempNumber=(int)pos.x;
-              int tempNumber1=(int)pos.y;
+              int throwX=(int)pos.x;
+              int throwY=(int)pos.y;
 
-            if (tempNumber<16)
+            if (throwX<16)
             {
-                if (tempNumber1 <11)
+                if (throwY <11)
                 {
-                    while (tempNumber < roomWidth1 + 1)
+                    while (throwX < roomWidth1 + 1)
                     {
-                        tempNumber++;
+                        throwX++;
                     }
-                    while (tempNumber1 < roomHeight1 + 1)
+                    while (throwY < roomHeight1 + 1)
                     {
-                        tempNumber1++;
+                        throwY++;
                     }
                 }
-                else if (tempNumber1 > 11)
+                else if (throwY > 11)
                 {
-                    while (tempNumber < roomWidth4+ 1)
+                    while (throwX < roomWidth4+ 1)
                     {
-                        tempNumber++;
+                        throwX++;
                     }
-                    while (tempNumber1 > roomHeight4- 1)
+                    while (throwY > roomHeight4- 1)
                     {
-                        tempNumber1--;
+                        throwY--;
                     }
                 }
                 else
                 {
-                    while (tempNumber < Mathf.Max(roomWidth1, roomWidth4) + 1)
+                    while (throwX < Mathf.Max(roomWidth1, roomWidth4) + 1)
                     {
-                        tempNumber++;
+                        throwX++;
                     }
                 }
             }
-            else if(tempNumber>16)
+            else if(throwX>16)
             {
-                if (tempNumber1 <11)
+                if (throwY <11)
                 {
-                    while (tempNumber > roomWidth2 - 1)
+                    while (throwX > roomWidth2 - 1)
                     {
-                        tempNumber--;
+                        throwX--;
                     }
-                    while (tempNumber1 < roomHeight2 + 1)
+                    while (throwY < roomHeight2 + 1)
                     {
-                        tempNumber1++;
+                        throwY++;
                     }
                 }
-                else if (tempNumber1 > 11)
+                else if (throwY > 11)
                 {
-                    while (tempNumber > roomWidth3  - 1)
+                    while (throwX > roomWidth3  - 1)
                     {
-                        tempNumber--;
+                        throwX--;
                     }
-                    while (tempNumber1 > roomHeight3  - 1)
+                    while (throwY > roomHeight3  - 1)
                     {
-                        tempNumber1--;
+                        throwY--;
                     }
                 }
                 else
                 {
-                    while (tempNumber > Mathf.Min(roomWidth2, roomWidth3) - 1)
+                    while (throwX > Mathf.Min(roomWidth2, roomWidth3) - 1)
                     {
-                        tempNumber--;
+                        throwX--;
                     }
                 }
             }
             else
             {
-                if (tempNumber1 < 11)
+                if (throwY < 11)
                 {
-                    while (tempNumber1 <Mathf.Max(roomHeight2,roomHeight1)+ 1)
+                    while (throwY <Mathf.Max(roomHeight2,roomHeight1)+ 1)
                     {
-                        tempNumber1++;
+                        throwY++;
                     }
                 }
-                else if (tempNumber1 > 11)
+                else if (throwY > 11)
                 {
-                    while (tempNumber1 > Mathf.Min(roomHeight3, roomHeight4)-1)
+                    while (throwY > Mathf.Min(roomHeight3, roomHeight4)-1)
                     {
-                        tempNumber1--;
+                        throwY--;
                     }
                 }
             }
@@ -2413,9 +2413,9 @@ for (int i = 1; i <= 23; i++)
             int coin01Left = 1;
             int hpLeft = 1;
             int chestLeft = 1;
-            for (int i = tempNumber - 1; i <= tempNumber + 1; i++)
+            for (int i = throwX - 1; i <= throwX + 1; i++)
             {
-                for (int j = tempNumber1 - 1; j <= tempNumber1 + 1; j++)
+                for (int j = throwY - 1; j <= throwY + 1; j++)
                 {
                     if (i != player.targetpos.x || j != player.targetpos.y)
                     if (((Walls[i, j].wallType == WallType.FLOOR_TRAP&&(itemlist[i, j] == null || itemlist[i, j] != null && !(itemlist[i, j] is Trap)))||Walls[i, j].wallType == WallType.FLOOR)
@@ -2628,52 +2628,52 @@ for (int i = 1; i <= 23; i++)
                     itemDes[(int)(player.position.x - pos.x+1) * 3 + (int)(player.position.y - pos.y+1)].text = temp.GetComponent<Item>().ChineseName + "\n" + ColorGreen + "生命恢复50%</color>";
                     break;
                 case ItemType.RING:
-                    string tempp=null;
+                    string ringDes=null;
                     switch (temp.GetComponent<Item>().itemIndex % 10)
                     {
                         case 1:
-                            tempp = DataConst.Add_Gold_Des;
+                            ringDes = DataConst.Add_Gold_Des;
                             break;
                         case 2:
-                            tempp = DataConst.Avoid_Attack_Des;
+                            ringDes = DataConst.Avoid_Attack_Des;
                             break;
                         case 3:
-                            tempp = DataConst.Shadow_Des;
+                            ringDes = DataConst.Shadow_Des;
                             break;
                         case 4:
-                            tempp = DataConst.Attack_No_Miss;
+                            ringDes = DataConst.Attack_No_Miss;
                             break;
                         case 5:
-                            tempp = DataConst.Avoid_Hard_Attack;
+                            ringDes = DataConst.Avoid_Hard_Attack;
                             break;
                     }
-                    itemDes[(int)(player.position.x - pos.x+1) * 3 + (int)(player.position.y - pos.y+1)].text = GameManager.Instance.itemConfig.ringName[temp.GetComponent<Item>().itemIndex % 10 - 1]+"\n"+ColorGreen+tempp+"</color>";
+                    itemDes[(int)(player.position.x - pos.x+1) * 3 + (int)(player.position.y - pos.y+1)].text = GameManager.Instance.itemConfig.ringName[temp.GetComponent<Item>().itemIndex % 10 - 1]+"\n"+ColorGreen+ringDes+"</color>";
                     break;
                 case ItemType.WEAPON:
-                    string tempd = temp.GetComponent<Item>().ChineseName + "\n";
+                    string weaponDes = temp.GetComponent<Item>().ChineseName + "\n";
                     switch (temp.GetComponent<Item>().itemIndex%100/10)
                     {
                         case 4:
-                            tempd = temp.GetComponent<Item>().ChineseName + ",<color=#FFB90F>暴击</color>\n";
+                            weaponDes = temp.GetComponent<Item>().ChineseName + ",<color=#FFB90F>暴击</color>\n";
                             break;
                         case 6:
-                            tempd= temp.GetComponent<Item>().ChineseName+ ",<color=#FFB90F>暴击</color>\n";
+                            weaponDes= temp.GetComponent<Item>().ChineseName+ ",<color=#FFB90F>暴击</color>\n";
                             break;
 						case 3:
-							tempd = temp.GetComponent<Item>().ChineseName + ",<color=red>吸血</color>\n";
+							weaponDes = temp.GetComponent<Item>().ChineseName + ",<color=red>吸血</color>\n";
 							break;
 						case 5:
-							tempd = temp.GetComponent<Item>().ChineseName + ",<color=red>吸血</color>\n";
+							weaponDes = temp.GetComponent<Item>().ChineseName + ",<color=red>吸血</color>\n";
 							break;
                     }
 
                     if (temp.GetComponent<Item>().attackRate >= GameManager.Instance.attackRate)
                     {
-                        itemDes[(int)(player.position.x - pos.x+1) * 3 + (int)(player.position.y - pos.y+1)].text = tempd + "攻击" + ColorGreen + "+" + (temp.GetComponent<Item>().attackRate - GameManager.Instance.attackRate) + "%</color>";
+                        itemDes[(int)(player.position.x - pos.x+1) * 3 + (int)(player.position.y - pos.y+1)].text = weaponDes + "攻击" + ColorGreen + "+" + (temp.GetComponent<Item>().attackRate - GameManager.Instance.attackRate) + "%</color>";
                     }
                     else
                     {
-                        itemDes[(int)(player.position.x - pos.x+1) * 3 + (int)(player.position.y - pos.y+1)].text = tempd + "攻击" + ColorRed + "-" + (GameManager.Instance.attackRate - temp.GetComponent<Item>().attackRate) + "%</color>";
+                        itemDes[(int)(player.position.x - pos.x+1) * 3 + (int)(player.position.y - pos.y+1)].text = weaponDes + "攻击" + ColorRed + "-" + (GameManager.Instance.attackRate - temp.GetComponent<Item>().attackRate) + "%</color>";
                     }
                     break;
                 case ItemType.DEFENSE:
@@ -3018,51 +3018,51 @@ for (int i = 1; i <= 23; i++)
                                 itemDes[(int)(player.position.x - inititemlist[i].pos.x + 1) * 3 + (int)(player.position.y - inititemlist[i].pos.y + 1)].text = "大火把";
                             break;                  
                         case ItemType.RING:
-                            string tempp4=null;
+                            string ringDes=null;
                             switch ((inititemlist[i] as Item).itemIndex % 10)
                             {
                                 case 1:
-                                    tempp4 = DataConst.Add_Gold_Des;
+                                    ringDes = DataConst.Add_Gold_Des;
                                     break;
                                 case 2:
-                                    tempp4 =DataConst.Avoid_Attack_Des;
+                                    ringDes =DataConst.Avoid_Attack_Des;
                                     break;
                                 case 3:
-                                    tempp4 = DataConst.Shadow_Des;
+                                    ringDes = DataConst.Shadow_Des;
                                     break;
                                 case 4:
-                                    tempp4 = DataConst.Attack_No_Miss;
+                                    ringDes = DataConst.Attack_No_Miss;
                                     break;
                                 case 5:
-                                    tempp4 = DataConst.Avoid_Hard_Attack;
+                                    ringDes = DataConst.Avoid_Hard_Attack;
                                     break;
                             }
-                            itemDes[(int)(player.position.x - inititemlist[i].pos.x + 1) * 3 + (int)(player.position.y - inititemlist[i].pos.y + 1)].text = GameManager.Instance.itemConfig.ringName[(inititemlist[i] as Item).itemIndex % 10 - 1]+"\n"+ColorGreen+tempp4+"</color>";
+                            itemDes[(int)(player.position.x - inititemlist[i].pos.x + 1) * 3 + (int)(player.position.y - inititemlist[i].pos.y + 1)].text = GameManager.Instance.itemConfig.ringName[(inititemlist[i] as Item).itemIndex % 10 - 1]+"\n"+ColorGreen+ringDes+"</color>";
                             break;
                         case ItemType.WEAPON:
-                            string tempap = (inititemlist[i] as Item).ChineseName + "\n";
+                            string weaponDes = (inititemlist[i] as Item).ChineseName + "\n";
                             switch ((inititemlist[i] as Item).itemIndex % 100 / 10 )
                             {
                                 case 4:
-                                    tempap= (inititemlist[i] as Item).ChineseName + ",<color=#FFB90F>暴击</color>\n";
+                                    weaponDes= (inititemlist[i] as Item).ChineseName + ",<color=#FFB90F>暴击</color>\n";
                                     break;
                                 case 6:
-                                    tempap= (inititemlist[i] as Item).ChineseName + ",<color=#FFB90F>暴击</color>\n";
+                                    weaponDes= (inititemlist[i] as Item).ChineseName + ",<color=#FFB90F>暴击</color>\n";
                                     break;
 								case 3:
-									tempap = (inititemlist[i] as Item).ChineseName + ",<color=red>吸血</color>\n";
+									weaponDes = (inititemlist[i] as Item).ChineseName + ",<color=red>吸血</color>\n";
 									break;
 								case 5:
-									tempap = (inititemlist[i] as Item).ChineseName + ",<color=red>吸血</color>\n";
+									weaponDes = (inititemlist[i] as Item).ChineseName + ",<color=red>吸血</color>\n";
 									break;
                             }
                             if ((inititemlist[i] as Item).attackRate >= GameManager.Instance.attackRate)
                             {
-                                itemDes[(int)(player.position.x - inititemlist[i].pos.x + 1) * 3 + (int)(player.position.y - inititemlist[i].pos.y + 1)].text = tempap + "攻击" + ColorGreen+"+"+((inititemlist[i] as Item).attackRate - GameManager.Instance.attackRate)+"%</color>";
+                                itemDes[(int)(player.position.x - inititemlist[i].pos.x + 1) * 3 + (int)(player.position.y - inititemlist[i].pos.y + 1)].text = weaponDes + "攻击" + ColorGreen+"+"+((inititemlist[i] as Item).attackRate - GameManager.Instance.attackRate)+"%</color>";
                             }
                             else
                             {
-                                itemDes[(int)(player.position.x - inititemlist[i].pos.x + 1) * 3 + (int)(player.position.y - inititemlist[i].pos.y + 1)].text = tempap + "攻击" + ColorRed+"-"+(GameManager.Instance.attackRate - (inititemlist[i] as Item).attackRate)+"%</color>";
+                                itemDes[(int)(player.position.x - inititemlist[i].pos.x + 1) * 3 + (int)(player.position.y - inititemlist[i].pos.y + 1)].text = weaponDes + "攻击" + ColorRed+"-"+(GameManager.Instance.attackRate - (inititemlist[i] as Item).attackRate)+"%</color>";
                             }
                             break;
                         case ItemType.DEFENSE:
