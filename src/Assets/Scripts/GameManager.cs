@@ -1718,31 +1718,31 @@ namespace Devildom
 
                     if (isUp == 3)
                     {
-                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, (Vector2)(player.transform.position + new Vector3(0, 90, 0)), false, 3);
+                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, player.transform.position + new Vector3(0, 90, 0), false, 3);
                     }
                     else if (isUp == 2)
                     {
-                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, (Vector2)(player.transform.position + new Vector3(0, 60, 0)), false, 2);
+                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, player.transform.position + new Vector3(0, 60, 0), false, 2);
                     }
                     else if (isUp == 1)
                     {
-                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, (Vector2)(player.transform.position + new Vector3(0, 30, 0)), false, 1);
+                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, player.transform.position + new Vector3(0, 30, 0), false, 1);
                     }
                     else
                     {
-                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, (Vector2)player.transform.position, false, 0);
+                        Instantiate(noticeGold).GetComponent<ShowNotice>().EnableTips(s, player.transform.position, false, 0);
                     }
 
                     break;
 
                 case NoticeType.Diamond:
                     AudioManager.Instance.PlayEffectMusic("coin", 0f, 1f);
-                    Instantiate(noticeDiamond).GetComponent<ShowNotice>().EnableTips(s, (Vector2)player.transform.position, false, 0);
+                    Instantiate(noticeDiamond).GetComponent<ShowNotice>().EnableTips(s, player.transform.position, false, 0);
 
                     break;
 
                 case NoticeType.Damage:
-                    Instantiate(noticeDamage).GetComponent<ShowNotice>().EnableTips(s, (Vector2)player.transform.position, true, 0);
+                    Instantiate(noticeDamage).GetComponent<ShowNotice>().EnableTips(s, player.transform.position, true, 0);
 
                     break;
 
@@ -1751,11 +1751,11 @@ namespace Devildom
                     healAudio.Play();
                     if (isUp == 1)
                     {
-                        Instantiate(noticeHeal).GetComponent<ShowNotice>().EnableTips(s, (Vector2)(player.transform.position + new Vector3(0, 30, 0)), true, 1);
+                        Instantiate(noticeHeal).GetComponent<ShowNotice>().EnableTips(s, player.transform.position + new Vector3(0, 30, 0), true, 1);
                     }
                     else
                     {
-                        Instantiate(noticeHeal).GetComponent<ShowNotice>().EnableTips(s, (Vector2)player.transform.position, true, 0);
+                        Instantiate(noticeHeal).GetComponent<ShowNotice>().EnableTips(s, player.transform.position, true, 0);
                     }
                     break;
 
@@ -1775,7 +1775,7 @@ namespace Devildom
                     break;
 
                 case NoticeType.LevelUp:
-                    Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips(s, (Vector2)player.transform.position, false);
+                    Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips(s, player.transform.position, false);
                     Invoke("NoticeLevelUp2", 1.2f);
                     break;
 
@@ -1787,11 +1787,11 @@ namespace Devildom
                 case NoticeType.Equipment:
                     if (isUp == 1)
                     {
-                        Instantiate(equipment).GetComponent<ShowNotice>().EnableTips(s, (Vector2)(player.transform.position + new Vector3(0, 68, 0)), true, 1, true);
+                        Instantiate(equipment).GetComponent<ShowNotice>().EnableTips(s, player.transform.position + new Vector3(0, 68, 0), true, 1, true);
                     }
                     else
                     {
-                        Instantiate(equipment).GetComponent<ShowNotice>().EnableTips(s, (Vector2)(player.transform.position + new Vector3(0, 13, 0)), true, 0, true);
+                        Instantiate(equipment).GetComponent<ShowNotice>().EnableTips(s, player.transform.position + new Vector3(0, 13, 0), true, 0, true);
                     }
 
                     break;
@@ -1800,11 +1800,11 @@ namespace Devildom
                     GameObject expNotice = Instantiate(noticeExp);
                     if (isUp == 1)
                     {
-                        expNotice.GetComponent<ShowNotice>().EnableTips(s, (Vector2)(player.transform.position + new Vector3(0, 30, 0)), false, 1);
+                        expNotice.GetComponent<ShowNotice>().EnableTips(s, player.transform.position + new Vector3(0, 30, 0), false, 1);
                     }
                     else
                     {
-                        expNotice.GetComponent<ShowNotice>().EnableTips(s, (Vector2)player.transform.position, false, 0);
+                        expNotice.GetComponent<ShowNotice>().EnableTips(s, player.transform.position, false, 0);
                     }
                     break;
             }
@@ -1818,11 +1818,11 @@ namespace Devildom
         private void NoticeLevelUp2()
         {
             GameObject p = Instantiate(noticelevelUp);
-            p.GetComponent<ShowNotice>().EnableTips("生命永久 <color=#7FFF00>+ " + characterConfig.hpPotential[characterIndex] + "</color>", (Vector2)(player.transform.position + new Vector3(0, 60, 0)), true, 2);
+            p.GetComponent<ShowNotice>().EnableTips("生命永久 <color=#7FFF00>+ " + characterConfig.hpPotential[characterIndex] + "</color>", player.transform.position + new Vector3(0, 60, 0), true, 2);
             p = Instantiate(noticelevelUp);
-            p.GetComponent<ShowNotice>().EnableTips("攻击永久 <color=#7FFF00>+ " + characterConfig.attackPotential[characterIndex] + "</color>", (Vector2)(player.transform.position + new Vector3(0, 30, 0)), true, 1);
+            p.GetComponent<ShowNotice>().EnableTips("攻击永久 <color=#7FFF00>+ " + characterConfig.attackPotential[characterIndex] + "</color>", player.transform.position + new Vector3(0, 30, 0), true, 1);
             p = Instantiate(noticelevelUp);
-            p.GetComponent<ShowNotice>().EnableTips("防御永久 <color=#7FFF00>+ " + characterConfig.defensePotential[characterIndex] + "</color>", (Vector2)player.transform.position, true, 0);
+            p.GetComponent<ShowNotice>().EnableTips("防御永久 <color=#7FFF00>+ " + characterConfig.defensePotential[characterIndex] + "</color>", player.transform.position, true, 0);
         }
 
         public void Win()
@@ -2355,13 +2355,13 @@ namespace Devildom
                 if (flag)
                 {
                     GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("攻击 <color=#7FFF00>+ " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", (Vector2)player.transform.position, true, 0);
+                    p.GetComponent<ShowNotice>().EnableTips("攻击 <color=#7FFF00>+ " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     attack = attack + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Up);
                 }
                 else
                 {
                     GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("攻击 <color=red>- " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", (Vector2)player.transform.position, true, 0);
+                    p.GetComponent<ShowNotice>().EnableTips("攻击 <color=red>- " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     attack = attack - (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down);
                 }
                 savedata.AddAtt(0);
@@ -2371,13 +2371,13 @@ namespace Devildom
                 if (flag)
                 {
                     GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("防御 <color=#7FFF00>+ " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", (Vector2)player.transform.position, true, 0);
+                    p.GetComponent<ShowNotice>().EnableTips("防御 <color=#7FFF00>+ " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     defense = defense + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Up);
                 }
                 else
                 {
                     GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("防御 <color=red>- " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", (Vector2)player.transform.position, true, 0);
+                    p.GetComponent<ShowNotice>().EnableTips("防御 <color=red>- " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     defense = defense - (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down);
                 }
                 savedata.AddDef(0);
@@ -2940,7 +2940,7 @@ namespace Devildom
             for (int i = 0; i < 4; i++)
             {
                 AudioManager.Instance.PlayEffectMusic("baozha", 0f, 1f);
-                GameObject go = (GameObject)Instantiate(bombEffectPrefab, player.transform);
+                GameObject go = Instantiate(bombEffectPrefab, player.transform);
                 switch (i)
                 {
                     case 0:
@@ -3566,7 +3566,7 @@ namespace Devildom
             {
                 if (PlayerPrefs.GetInt("devildom_pet" + i, 0) != 0)
                 {
-                    GameObject tempA = Instantiate(petPrefabUI, petContent) as GameObject;
+                    GameObject tempA = Instantiate(petPrefabUI, petContent);
                     tempA.transform.FindChild("PetName").GetComponent<Text>().text = petConfig.petName[i - 1];
                     noHaveNameNum.Remove(i);
                     tempA.GetComponent<PetButton>().petIndex = i;
@@ -3585,7 +3585,7 @@ namespace Devildom
 
             foreach (int k in noHaveNameNum)
             {
-                GameObject tempA = Instantiate(petPrefabUI, petContent) as GameObject;
+                GameObject tempA = Instantiate(petPrefabUI, petContent);
                 tempA.transform.FindChild("PetName").GetComponent<Text>().text = "? ? ?";
                 tempA.transform.FindChild("PetImage").GetComponent<ImageAnimation>().ChangePetSprite(k, true);
                 tempA.transform.localPosition = Vector3.zero;
