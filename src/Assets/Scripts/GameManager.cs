@@ -1817,12 +1817,9 @@ namespace Devildom
 
         private void NoticeLevelUp2()
         {
-            GameObject p = Instantiate(noticelevelUp);
-            p.GetComponent<ShowNotice>().EnableTips("生命永久 <color=#7FFF00>+ " + characterConfig.hpPotential[characterIndex] + "</color>", player.transform.position + new Vector3(0, 60, 0), true, 2);
-            p = Instantiate(noticelevelUp);
-            p.GetComponent<ShowNotice>().EnableTips("攻击永久 <color=#7FFF00>+ " + characterConfig.attackPotential[characterIndex] + "</color>", player.transform.position + new Vector3(0, 30, 0), true, 1);
-            p = Instantiate(noticelevelUp);
-            p.GetComponent<ShowNotice>().EnableTips("防御永久 <color=#7FFF00>+ " + characterConfig.defensePotential[characterIndex] + "</color>", player.transform.position, true, 0);
+            Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("生命永久 <color=#7FFF00>+ " + characterConfig.hpPotential[characterIndex] + "</color>", player.transform.position + new Vector3(0, 60, 0), true, 2);
+            Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("攻击永久 <color=#7FFF00>+ " + characterConfig.attackPotential[characterIndex] + "</color>", player.transform.position + new Vector3(0, 30, 0), true, 1);
+            Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("防御永久 <color=#7FFF00>+ " + characterConfig.defensePotential[characterIndex] + "</color>", player.transform.position, true, 0);
         }
 
         public void Win()
@@ -2354,14 +2351,12 @@ namespace Devildom
             {
                 if (flag)
                 {
-                    GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("攻击 <color=#7FFF00>+ " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
+                    Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("攻击 <color=#7FFF00>+ " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     attack = attack + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Up);
                 }
                 else
                 {
-                    GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("攻击 <color=red>- " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
+                    Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("攻击 <color=red>- " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     attack = attack - (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down);
                 }
                 savedata.AddAtt(0);
@@ -2370,14 +2365,12 @@ namespace Devildom
             {
                 if (flag)
                 {
-                    GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("防御 <color=#7FFF00>+ " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
+                    Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("防御 <color=#7FFF00>+ " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     defense = defense + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Up);
                 }
                 else
                 {
-                    GameObject p = Instantiate(noticelevelUp);
-                    p.GetComponent<ShowNotice>().EnableTips("防御 <color=red>- " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
+                    Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("防御 <color=red>- " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     defense = defense - (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down);
                 }
                 savedata.AddDef(0);
