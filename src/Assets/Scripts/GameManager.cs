@@ -625,20 +625,20 @@ namespace Devildom
 
             PetGet = transform.FindChild("PetGet").gameObject;
             PetGet.GetComponentInChildren<Button>().onClick.AddListener(ClosePetGet);
-            Transform trans = Fail1.transform.FindChild("grid");
+            Transform levelGrid = Fail1.transform.FindChild("grid");
 
-            foreach (Transform tran in trans)
+            foreach (Transform tran in levelGrid)
             {
-                topinfoUI a2 = new topinfoUI();
-                a2.Init(tran);
-                topuilist1.Add(a2);
+                topinfoUI row = new topinfoUI();
+                row.Init(tran);
+                topuilist1.Add(row);
             }
-            Transform trans2 = Fail2.transform.FindChild("grid");
-            foreach (Transform tran in trans2)
+            Transform killGrid = Fail2.transform.FindChild("grid");
+            foreach (Transform tran in killGrid)
             {
-                topinfoUI a2 = new topinfoUI();
-                a2.Init(tran);
-                topuilist2.Add(a2);
+                topinfoUI row = new topinfoUI();
+                row.Init(tran);
+                topuilist2.Add(row);
             }
 
             Fail1.SetActive(false);
@@ -988,11 +988,11 @@ namespace Devildom
             }
         }
 
-        public void BombEnemy(int num, bool bombSelf)
+        public void BombEnemy(int enemyCount, bool bombSelf)
         {
             if (itempay)
             {
-                tempRandom = Mathf.CeilToInt(UnityEngine.Random.Range(DataConst.Gold_Middle_Min, DataConst.Gold_Middle_Max + 1) * PlayerPrefs.GetFloat("devildom_level_minus" + levelTower, 1)) * num;
+                tempRandom = Mathf.CeilToInt(UnityEngine.Random.Range(DataConst.Gold_Middle_Min, DataConst.Gold_Middle_Max + 1) * PlayerPrefs.GetFloat("devildom_level_minus" + levelTower, 1)) * enemyCount;
                 if (tempRandom < 2)
                 {
                     tempRandom = 2;
@@ -1000,7 +1000,7 @@ namespace Devildom
             }
             else
             {
-                tempRandom = Mathf.CeilToInt(UnityEngine.Random.Range(DataConst.Gold_Middle_Min, DataConst.Gold_Middle_Max + 1)) * num;
+                tempRandom = Mathf.CeilToInt(UnityEngine.Random.Range(DataConst.Gold_Middle_Min, DataConst.Gold_Middle_Max + 1)) * enemyCount;
             }
 
 
@@ -2345,11 +2345,11 @@ namespace Devildom
             }
         }
 
-        private void MysteryAtt(bool flag, int num)
+        private void MysteryAtt(bool gain, int randomNum)
         {
-            if (num % 2 == 0)
+            if (randomNum % 2 == 0)
             {
-                if (flag)
+                if (gain)
                 {
                     Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("攻击 <color=#7FFF00>+ " + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     attack = attack + (int)((characterConfig.attack[characterIndex] + (savedata.lv - 1) * characterConfig.attackPotential[characterIndex]) * DataConst.Mystery_Up);
@@ -2363,7 +2363,7 @@ namespace Devildom
             }
             else
             {
-                if (flag)
+                if (gain)
                 {
                     Instantiate(noticelevelUp).GetComponent<ShowNotice>().EnableTips("防御 <color=#7FFF00>+ " + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Down) + "</color>", player.transform.position, true, 0);
                     defense = defense + (int)((characterConfig.defense[characterIndex] + (savedata.lv - 1) * characterConfig.defensePotential[characterIndex]) * DataConst.Mystery_Up);
@@ -2483,18 +2483,18 @@ namespace Devildom
 
         public void EnemyBeAttack()
         {
-            int num = savedata.att - enemy.def;
+            int damage = savedata.att - enemy.def;
 
             bool isCrit = false;
 
-            if (num < 5)
+            if (damage < 5)
             {
-                num = 5;
+                damage = 5;
             }
 
             if (!isSuper && petIndex != 9 && ringIndex != 94 && enemy.avoidAttack && UnityEngine.Random.Range(1, 101) <= DataConst.Avoid_Attack_Rate)
             {
-                num = 0;
+                damage = 0;
                 enemyAtt.Play("miss");
                 enemyDamage.ShowMiss();
                 AudioManager.Instance.PlayEffectMusic("miss", 0f, 1f);
@@ -2506,9 +2506,9 @@ namespace Devildom
                 if (((characterIndex == 6 || weaponIndex % 100 / 10 == 4 || weaponIndex % 100 / 10 == 6) && UnityEngine.Random.Range(1, 101) <= DataConst.Hard_Attack_Rate) || (isSuper && UnityEngine.Random.Range(1, 11) <= 5))
                 {
                     isCrit = true;
-                    num *= 2;
+                    damage *= 2;
                     AudioManager.Instance.PlayEffectMusic("hit2", 0f, 1f);
-                    enemyDamage.ShowAttack("暴击！-" + num, isCrit);
+                    enemyDamage.ShowAttack("暴击！-" + damage, isCrit);
                     battletrans.DOShakePosition(0.5f, 5);
                     if (catchGung)
                     {
@@ -2517,7 +2517,7 @@ namespace Devildom
                 }
                 else
                 {
-                    enemyDamage.ShowAttack("-" + num, isCrit);
+                    enemyDamage.ShowAttack("-" + damage, isCrit);
                     AudioManager.Instance.PlayEffectMusic("hit1", 0f, 1f);
                     if (catchGung)
                     {
@@ -2526,7 +2526,7 @@ namespace Devildom
                 }
             }
 
-            enemy.hp = enemy.hp - num;
+            enemy.hp = enemy.hp - damage;
             if (enemy.hp <= 0)
             {
                 enemy.hp = 0;
@@ -2577,15 +2577,15 @@ namespace Devildom
 
         public void PlayerBeAttack()
         {
-            int num = enemy.att - savedata.def;
+            int damage = enemy.att - savedata.def;
             bool isCrit = false;
-            if (num < 5)
+            if (damage < 5)
             {
-                num = 5;
+                damage = 5;
             }
             if (((characterIndex == 5 || ringIndex == 92) && UnityEngine.Random.Range(1, 101) <= DataConst.Avoid_Attack_Rate) || (isSuper && UnityEngine.Random.Range(1, 11) <= 5))
             {
-                num = 0;
+                damage = 0;
                 playerAtt.Play("miss");
                 playerDamage.ShowMiss();
                 AudioManager.Instance.PlayEffectMusic("miss", 0f, 1f);
@@ -2597,19 +2597,19 @@ namespace Devildom
                 if (petIndex != 13 && ringIndex != 95 && enemy.hardAttack && UnityEngine.Random.Range(1, 101) <= DataConst.Hard_Attack_Rate)
                 {
                     isCrit = true;
-                    num *= 2;
+                    damage *= 2;
                     AudioManager.Instance.PlayEffectMusic("hit2", 0f, 1f);
-                    playerDamage.ShowAttack("暴击！-" + num, isCrit);
+                    playerDamage.ShowAttack("暴击！-" + damage, isCrit);
                     battletrans.DOShakePosition(0.5f, 5);
                 }
                 else
                 {
                     AudioManager.Instance.PlayEffectMusic("hit1", 0f, 1f);
-                    playerDamage.ShowAttack("-" + num);
+                    playerDamage.ShowAttack("-" + damage);
                 }
             }
 
-            playerhp = playerhp - num;
+            playerhp = playerhp - damage;
             if (playerhp <= 0)
             {
                 weaponImage.gameObject.SetActive(false);
@@ -2868,15 +2868,15 @@ namespace Devildom
             MonsterText.text = "本次击杀：" + monster;
             MonsterTotalText.text = "累计击杀：" + PlayerPrefs.GetInt("devildom_kill");
 
-            List<TopInfo> tuple = TopPanel.GetInstance().getMyRankList2(PlayerPrefs.GetString("devildomname"), PlayerPrefs.GetInt("devildom_kill"));
+            List<TopInfo> ranks = TopPanel.GetInstance().getMyRankList2(PlayerPrefs.GetString("devildomname"), PlayerPrefs.GetInt("devildom_kill"));
              int myRankIndex = TopPanel.GetInstance().GetMyRank2( PlayerPrefs.GetInt("devildom_kill"));
 
 
             for(int i=0; i < topuilist2.Count;++i)
             {
-                if (i < tuple.Count)
+                if (i < ranks.Count)
                 {
-                    topuilist2[i].Refresh(tuple[i].id, tuple[i].name, tuple[i].score,tuple[i].id == myRankIndex, true);
+                    topuilist2[i].Refresh(ranks[i].id, ranks[i].name, ranks[i].score,ranks[i].id == myRankIndex, true);
                 }
             }
 
@@ -3057,14 +3057,14 @@ namespace Devildom
             levelText.text = "本次层数：" + levelTower;
             levelTotalText.text = "历史最高：" + PlayerPrefs.GetInt("devildom_level");
 
-            List<TopInfo> tuple = TopPanel.GetInstance().getMyRankList(PlayerPrefs.GetString("devildomname"), PlayerPrefs.GetInt("devildom_level"));
+            List<TopInfo> ranks = TopPanel.GetInstance().getMyRankList(PlayerPrefs.GetString("devildomname"), PlayerPrefs.GetInt("devildom_level"));
             int myRankIndex = TopPanel.GetInstance().GetMyRank(PlayerPrefs.GetInt("devildom_level"));
 
             for (int i = 0; i < topuilist1.Count; ++i)
             {
-                if (i < tuple.Count)
+                if (i < ranks.Count)
                 {
-                    topuilist1[i].Refresh(tuple[i].id, tuple[i].name, tuple[i].score, tuple[i].id == myRankIndex, true);
+                    topuilist1[i].Refresh(ranks[i].id, ranks[i].name, ranks[i].score, ranks[i].id == myRankIndex, true);
                 }
             }
 
@@ -3354,16 +3354,16 @@ namespace Devildom
 
         private int PetHaveNum()
         {
-            int num=0;
+            int count=0;
 
             for (int i = 1; i <= petConfig.petName.Length; i++)
             {
                 if (PlayerPrefs.GetInt("devildom_pet" + i, 0) != 0)
                 {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
             
         }
        
@@ -3805,20 +3805,20 @@ namespace Devildom
             bool colorPre = false;
             bool color = false;
             StringBuilder builder = new StringBuilder();
-            foreach (var temp in typer)
+            foreach (var letter in typer)
             {
-                if (temp.Equals('<') || color)
+                if (letter.Equals('<') || color)
                 {
                     color = true;
                     if (color)
                     {
-                        if (!temp.Equals('>'))
+                        if (!letter.Equals('>'))
                         {
-                            builder.Append(temp);
+                            builder.Append(letter);
                         }
                         else
                         {
-                            builder.Append(temp);
+                            builder.Append(letter);
                             color = false;
                             colorPre = !colorPre;
                         }
@@ -3827,7 +3827,7 @@ namespace Devildom
                 }
                 else
                 {
-                    builder.Append(temp);
+                    builder.Append(letter);
                     if (colorPre)
                     {
                         guideNotice.transform.FindChild("Des").GetComponent<Text>().text = builder.ToString() + "</color>";
