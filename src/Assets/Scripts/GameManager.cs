@@ -1887,7 +1887,7 @@ namespace Devildom
 
 		public bool PetFull()
 		{
-			for(int i = 1; i <=14; ++i)
+			for(int i = 1; i <=indexAll; ++i)
 			{
 				if(PlayerPrefs.GetInt("devildom_pet" + i, 0) == 0)
 				{
@@ -3893,7 +3893,7 @@ namespace Devildom
         public void GoToTuiSong()
         {
             int levelCanBuy = 0;
-            int firstNoHave = 8;
+            int firstNoHave = DataConst.CharacterNum;
             for (int i = 7; i > 0; i--)
             {
                 if (PlayerPrefs.GetInt("devildom_characterHave" + i) == 0)
@@ -3906,7 +3906,7 @@ namespace Devildom
                 }
             }
 
-            for (int i = 1; i < 8; i++)
+            for (int i = 1; i < DataConst.CharacterNum; i++)
             {
                 if (PlayerPrefs.GetInt("devildom_level") >= characterConfig.unlock[i])
                 {
