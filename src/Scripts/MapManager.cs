@@ -267,7 +267,7 @@ namespace Devildom
                  {
                      temp = Instantiate(wallPrefab);
                      temp.transform.SetParent(transform);
-                     temp.transform.localPosition = new Vector2(48 * j, 48 * i);
+                     temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * j, DataConst.ONE_STEP * i);
                      Walls[j, i] = temp.GetComponent<Wall>();
                  }
              }
@@ -922,7 +922,7 @@ for (int i = 1; i <= 23; i++)
 							temp = Instantiate(obticalPrefab);
                             obticals[16-map.x[j], 11 - map.y[j]] = true;
 							temp.transform.SetParent(obticalstrans);
-							temp.transform.localPosition = new Vector2(48 * (16-map.x[j]), 48 * (11 - map.y[j]));
+							temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * (16-map.x[j]), DataConst.ONE_STEP * (11 - map.y[j]));
 						    temp.GetComponent<Obtical>().pos = new Vector2 (16-map.x[j], 11 - map.y[j]);
 						    inititemlist.Add (temp.GetComponent<Obtical> ());
 							temp.GetComponent<Obtical> ().SetFloorType(floorType);
@@ -973,8 +973,8 @@ for (int i = 1; i <= 23; i++)
                             temp = Instantiate(obticalPrefab);
                             obticals[16 + map.x[j], 11 - map.y[j]] = true;
                             temp.transform.SetParent(obticalstrans);
-                            temp.transform.localPosition = new Vector2(48 * (16 + map.x[j]),
-                                48*(11 - map.y[j]));
+                            temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * (16 + map.x[j]),
+                                DataConst.ONE_STEP*(11 - map.y[j]));
                             temp.GetComponent<Obtical>().pos = new Vector2(16 + map.x[j], 11 - map.y[j]);
                             inititemlist.Add(temp.GetComponent<Obtical>());
                             temp.GetComponent<Obtical>().SetFloorType(floorType);
@@ -1024,8 +1024,8 @@ for (int i = 1; i <= 23; i++)
                             temp = Instantiate(obticalPrefab);
                             obticals[16 + map.x[j], 11 + map.y[j]] = true;
                             temp.transform.SetParent(obticalstrans);
-                            temp.transform.localPosition = new Vector2(48 * (16 + map.x[j]),
-                                48 * (11 + map.y[j]));
+                            temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * (16 + map.x[j]),
+                                DataConst.ONE_STEP * (11 + map.y[j]));
                             temp.GetComponent<Obtical>().pos = new Vector2(16 + map.x[j], 11 + map.y[j]);
                             inititemlist.Add(temp.GetComponent<Obtical>());
                             temp.GetComponent<Obtical>().SetFloorType(floorType);
@@ -1075,8 +1075,8 @@ for (int i = 1; i <= 23; i++)
                             temp = Instantiate(obticalPrefab);
                             obticals[16 - map.x[j], 11 + map.y[j]] = true;
                             temp.transform.SetParent(obticalstrans);
-                            temp.transform.localPosition = new Vector2(48 * (16 - map.x[j]),
-                                48 * (11 + map.y[j]));
+                            temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * (16 - map.x[j]),
+                                DataConst.ONE_STEP * (11 + map.y[j]));
                             temp.GetComponent<Obtical>().pos = new Vector2(16 - map.x[j], 11 + map.y[j]);
                             inititemlist.Add(temp.GetComponent<Obtical>());
                             temp.GetComponent<Obtical>().SetFloorType(floorType);
@@ -1221,7 +1221,7 @@ for (int i = 1; i <= 23; i++)
                       {
                           temp = Instantiate(weaponChestPrefab);
                           temp.transform.SetParent(itemstrans);
-                          temp.transform.localPosition = new Vector2(48 * (tempX + 1), 48 * tempY);
+                          temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * (tempX + 1), DataConst.ONE_STEP * tempY);
                           temp.GetComponent<Item>().pos = new Vector2(tempX + 1, tempY);
                           switch (GameManager.Instance.characterIndex)
                           {
@@ -1263,7 +1263,7 @@ for (int i = 1; i <= 23; i++)
                             {
                                 temp = Instantiate(chestPrefabs[ChestLevel]);
                                 temp.transform.SetParent(itemstrans);
-                                temp.transform.localPosition = new Vector2(48 * p, 48 * q);
+                                temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * p, DataConst.ONE_STEP * q);
                                 temp.GetComponent<Item>().pos = new Vector2(p, q);
                                 inititemlist.Add(temp.GetComponent<Item>());
                                 Walls[p, q].Refresh(WallType.FLOOR, floorType, 0, false, 0);
@@ -1391,7 +1391,7 @@ for (int i = 1; i <= 23; i++)
                         flag[tempX, tempY] = 3;
                         temp = Instantiate(chestPrefabs[tempRandom]);
 						temp.transform.SetParent(itemstrans);
-						temp.transform.localPosition = new Vector2 (48*tempX,48*tempY);
+						temp.transform.localPosition = new Vector2 (DataConst.ONE_STEP*tempX,DataConst.ONE_STEP*tempY);
                         temp.GetComponent<Item>().pos = new Vector2 (tempX,tempY);
 						inititemlist.Add(temp.GetComponent<Item>());
 						itemlist[tempX, tempY] = temp.GetComponent<Item>();
@@ -1480,7 +1480,7 @@ for (int i = 1; i <= 23; i++)
 
 						temp=CreateBossByLevel(level);
 						temp.transform.SetParent (enemystrans);
-						temp.transform.position = new Vector2 (48*tempX, 48*tempY-24);
+						temp.transform.position = new Vector2 (DataConst.ONE_STEP*tempX, DataConst.ONE_STEP*tempY-DataConst.TUNING_BY_PIVOT);
 						temp.GetComponentInChildren<Enemy>().pos = new Vector2 (tempX,tempY);
 						inititemlist.Add (temp.GetComponentInChildren<Enemy>());
 						enemyList.Add (temp.GetComponentInChildren<Enemy>());
@@ -1580,7 +1580,7 @@ for (int i = 1; i <= 23; i++)
                                 flag[tempX, tempY-1] = 5;
                                 temp = Instantiate(monsterSuper);
                                 temp.transform.SetParent(enemystrans);
-                                temp.transform.position = new Vector2(48 * tempX, 48 * tempY - 24);
+                                temp.transform.position = new Vector2(DataConst.ONE_STEP * tempX, DataConst.ONE_STEP * tempY - DataConst.TUNING_BY_PIVOT);
                                 temp.GetComponentInChildren<Enemy>().pos = new Vector2(tempX, tempY);
                                 inititemlist.Add(temp.GetComponentInChildren<Enemy>());
                                 enemyList.Add(temp.GetComponentInChildren<Enemy>());
@@ -1647,7 +1647,7 @@ for (int i = 1; i <= 23; i++)
                         flag[tempX, tempY] = 3;
                         temp = Instantiate(chestPrefabs[tempRandom]);
                         temp.transform.SetParent(itemstrans);
-                        temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
+                        temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * tempX, DataConst.ONE_STEP * tempY);
 						temp.GetComponent<Item>().pos = new Vector2 (tempX,tempY);
 						inititemlist.Add(temp.GetComponent<Item>());
 						itemlist[tempX, tempY] = temp.GetComponent<Item>();
@@ -1670,7 +1670,7 @@ for (int i = 1; i <= 23; i++)
 					temp = Instantiate(obticalPrefab);
 					obticals[j, 11] = true;
 					temp.transform.SetParent(obticalstrans);
-					temp.transform.localPosition = new Vector2(48 * j, 48*11);
+					temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * j, DataConst.ONE_STEP*11);
 					temp.GetComponent<Obtical>().pos = new Vector2 (j,11);
 					inititemlist.Add (temp.GetComponent<Obtical> ());
 					temp.GetComponent<Obtical> ().SetFloorType(floorType);
@@ -1700,7 +1700,7 @@ for (int i = 1; i <= 23; i++)
                     temp = Instantiate(obticalPrefab);
                     temp.transform.SetParent(obticalstrans);
                     obticals[16, j] = true;
-                    temp.transform.localPosition = new Vector2(48 * 16, 48 * j);
+                    temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * 16, DataConst.ONE_STEP * j);
 					temp.GetComponent<Obtical>().pos = new Vector2 (16,j);
 					inititemlist.Add (temp.GetComponent<Obtical> ());
 					temp.GetComponent<Obtical> ().SetFloorType(floorType);
@@ -1744,7 +1744,7 @@ for (int i = 1; i <= 23; i++)
                     flag[tempX, tempY] = 2;
                     temp=Instantiate (obticalPrefab);
                     temp.transform.SetParent(obticalstrans);
-					temp.transform.localPosition = new Vector2(48 *tempX, 48 * tempY);
+					temp.transform.localPosition = new Vector2(DataConst.ONE_STEP *tempX, DataConst.ONE_STEP * tempY);
 					temp.GetComponent<Obtical>().pos = new Vector2 (tempX,tempY);
 					inititemlist.Add (temp.GetComponent<Obtical> ());
 					temp.GetComponent<Obtical> ().SetFloorType(floorType);
@@ -1898,7 +1898,7 @@ for (int i = 1; i <= 23; i++)
                             temp = Instantiate(coin00Prefab);
                     }
                     temp.transform.SetParent (itemstrans);
-					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
+					temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * tempX, DataConst.ONE_STEP * tempY);
 					temp.GetComponent<Item>().pos=new Vector2(tempX, tempY);
 					inititemlist.Add(temp.GetComponent<Item>());
 					itemlist[tempX, tempY] = temp.GetComponent<Item>();
@@ -1960,7 +1960,7 @@ for (int i = 1; i <= 23; i++)
 					wallnum --;
 					temp = Instantiate(obticalPrefab);
 					temp.transform.SetParent(obticalstrans);
-					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
+					temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * tempX, DataConst.ONE_STEP * tempY);
 						temp.GetComponent<Obtical>().pos = new Vector2 (tempX,tempY);
 						temp.GetComponent<SpriteRenderer>().sortingOrder =500-tempY*10+1;
 						temp.GetComponent<Obtical> ().SetFloorType(floorType);
@@ -2000,7 +2000,7 @@ for (int i = 1; i <= 23; i++)
                             }
                         }
                         barrel.transform.SetParent (itemstrans);
-                        barrel.transform.localPosition = new Vector2 (48*tempX,48*tempY);
+                        barrel.transform.localPosition = new Vector2 (DataConst.ONE_STEP*tempX,DataConst.ONE_STEP*tempY);
 						barrel.GetComponent<Item>().pos=new Vector2(tempX, tempY);
 						inititemlist.Add(barrel.GetComponent<Item>());
 						itemlist[tempX, tempY] = barrel.GetComponent<Item>();
@@ -2015,7 +2015,7 @@ for (int i = 1; i <= 23; i++)
                         monsterInBox--;
                         barrel = CreateMonsterByLevel(level,8);
                         barrel.transform.SetParent (enemystrans);
-                        barrel.transform.position=new Vector2(48*tempX,48*tempY-24);
+                        barrel.transform.position=new Vector2(DataConst.ONE_STEP*tempX,DataConst.ONE_STEP*tempY-DataConst.TUNING_BY_PIVOT);
 						barrel.GetComponentInChildren<Enemy>().pos = new Vector2 (tempX,tempY);
 
 						inititemlist.Add (barrel.GetComponentInChildren<Enemy>());
@@ -2048,7 +2048,7 @@ for (int i = 1; i <= 23; i++)
                         shadownum --;
                         barrel =Instantiate(mysteryPrefab);        
                         barrel.transform.SetParent(trapstrans);
-						barrel.transform.localPosition = new Vector2 (48*tempX,48*tempY);
+						barrel.transform.localPosition = new Vector2 (DataConst.ONE_STEP*tempX,DataConst.ONE_STEP*tempY);
 						barrel.GetComponent<Item>().pos = new Vector2(tempX, tempY);
 						barrel.GetComponent<SpriteRenderer>().sortingOrder=500-tempY*10;
 						inititemlist.Add(barrel.GetComponent<Item>());
@@ -2087,7 +2087,7 @@ for (int i = 1; i <= 23; i++)
 					tempRandom=Random.Range(1,101);
 					temp = Instantiate(trapPrefab);
 					temp.transform.SetParent(trapstrans);
-					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
+					temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * tempX, DataConst.ONE_STEP * tempY);
 						temp.GetComponent<Trap>().pos=new Vector2(tempX,tempY);
 						temp.GetComponent<SpriteRenderer>().sortingOrder=500-tempY*10;
 						inititemlist.Add(temp.GetComponent<Trap>());
@@ -2115,7 +2115,7 @@ for (int i = 1; i <= 23; i++)
 					tempRandom=Random.Range(1,101);
 					temp = Instantiate(mysteryPrefab);
 					temp.transform.SetParent(trapstrans);
-					temp.transform.localPosition = new Vector2(48 * tempX, 48 * tempY);
+					temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * tempX, DataConst.ONE_STEP * tempY);
 						temp.GetComponent<Item>().pos=new Vector2(tempX, tempY);
 						temp.GetComponent<SpriteRenderer>().sortingOrder=500-tempY*10;
 						inititemlist.Add(temp.GetComponent<Item>());
@@ -2143,7 +2143,7 @@ for (int i = 1; i <= 23; i++)
                     int tp1 = Random.Range(0, 2);
 						temp = CreateMonsterByLevel(level,monnum);
 						temp.transform.SetParent (enemystrans);
-					temp.transform.position = new Vector2(48 * tempX, 48 * tempY-24);
+					temp.transform.position = new Vector2(DataConst.ONE_STEP * tempX, DataConst.ONE_STEP * tempY-DataConst.TUNING_BY_PIVOT);
 					temp.GetComponentInChildren<Enemy>().pos = new Vector2 (tempX,tempY);
 					inititemlist.Add (temp.GetComponentInChildren<Enemy>());
 					enemyList.Add (temp.GetComponentInChildren<Enemy> ());
@@ -2595,7 +2595,7 @@ for (int i = 1; i <= 23; i++)
             }//图腾
             //通用初始化
             temp.transform.SetParent(itemstrans);
-            temp.transform.localPosition = new Vector2(48 * pos.x, 48 * pos.y);
+            temp.transform.localPosition = new Vector2(DataConst.ONE_STEP * pos.x, DataConst.ONE_STEP * pos.y);
             temp.GetComponent<Item>().pos = new Vector2(pos.x, pos.y);
             if (GameManager.Instance.characterIndex == 2)
                 temp.GetComponent<Item>().Init(player.position, true);
@@ -2770,14 +2770,14 @@ for (int i = 1; i <= 23; i++)
             int enemiesHit = 0;
             for (int i = enemyList.Count-1; i >=0; i--)
             {
-                if (enemyList[i] != null&&!enemyList[i].inTheBox && !enemyList[i].die &&Vector2.Distance(enemyList[i].transform.position+new Vector3(0,24,0),pos*48) <120)
+                if (enemyList[i] != null&&!enemyList[i].inTheBox && !enemyList[i].die &&Vector2.Distance(enemyList[i].transform.position+new Vector3(0,DataConst.TUNING_BY_PIVOT,0),pos*DataConst.ONE_STEP) <120)
                 {
                     enemyList[i].Bomb(false);
                     enemiesHit++;
                 }
             }
             bool playerHit = false;
-            if (Vector2.Distance(player.transform.position + new Vector3(0, 24, 0), pos * 48) < 120)
+            if (Vector2.Distance(player.transform.position + new Vector3(0, DataConst.TUNING_BY_PIVOT, 0), pos * DataConst.ONE_STEP) < 120)
                 {
                     GameManager.Instance.BeDamaged(false);
                     playerHit = true;
@@ -3193,7 +3193,7 @@ for (int i = 1; i <= 23; i++)
     public  void CreateEntrance(Vector2 pos)
 	   {
             temp = Instantiate(entrancePrefab);
-            temp.transform.position = new Vector3(pos.x*48, pos.y*48, 0);
+            temp.transform.position = new Vector3(pos.x*DataConst.ONE_STEP, pos.y*DataConst.ONE_STEP, 0);
             temp.GetComponent<Entrance>().Init(EntranceType.Normal, pos, true);
             inititemlist.Add(temp.GetComponent<Entrance>());
             itemlist[(int)pos.x, (int)pos.y] = temp.GetComponent<Entrance>();

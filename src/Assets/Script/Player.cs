@@ -303,7 +303,7 @@ public class Player : MonoBehaviour
 		petY = (int)position.y;
 		currentPetdir = Direction.LEFT;
 		petRender.sortingOrder=500-(int)position.y*10+4;
-		pet.position = transform.position - new Vector3 (48, -8, 0);
+		pet.position = transform.position - new Vector3 (DataConst.ONE_STEP, -8, 0);
 		if(PlayerPrefs.GetInt("devildom_pet") == 9)
 			pet.localScale = new Vector2(-1.7f, 1.7f);
 		else
@@ -325,45 +325,45 @@ public class Player : MonoBehaviour
 		case Direction.UP:
 			petY++;
 			petRender.sortingOrder=500-petY*10+4;
-			while (distance < 48) {
+			while (distance < DataConst.ONE_STEP) {
 				distance += Time.deltaTime * 175;
 				pet.position += Vector3.up * Time.deltaTime * 175;
 				yield return new WaitForFixedUpdate ();
 			}
-			pet.position -= Vector3.up * (distance - 48);
+			pet.position -= Vector3.up * (distance - DataConst.ONE_STEP);
 			break;
 		case Direction.DOWN:
 			petY--;
-			while (distance < 48) {
+			while (distance < DataConst.ONE_STEP) {
 				distance += Time.deltaTime * 175;
 				pet.position -= Vector3.up * Time.deltaTime * 175;
 				yield return new WaitForFixedUpdate ();
 			}
-			pet.position += Vector3.up * (distance - 48);
+			pet.position += Vector3.up * (distance - DataConst.ONE_STEP);
 			break;
 		case Direction.LEFT:
 			if(PlayerPrefs.GetInt("devildom_pet") == 9)
 				pet.localScale = new Vector2(1.5f, 1.5f);
 			else
 				pet.localScale =new Vector2(2,2);
-			while (distance < 48) {
+			while (distance < DataConst.ONE_STEP) {
 				distance += Time.deltaTime * 175;
 				pet.position += Vector3.left * Time.deltaTime * 175;
 				yield return new WaitForFixedUpdate ();
 			}
-			pet.position -= Vector3.left * (distance - 48);
+			pet.position -= Vector3.left * (distance - DataConst.ONE_STEP);
 			break;
 		case Direction.RIGHT:
 			if(PlayerPrefs.GetInt("devildom_pet") == 9)
 				pet.localScale = new Vector2(-1.7f, 1.7f);
 			else
 				pet.localScale = new Vector2(-2,2);
-			while (distance < 48) {
+			while (distance < DataConst.ONE_STEP) {
 				distance += Time.deltaTime * 175;
 				pet.position -= Vector3.left * Time.deltaTime * 175;
 				yield return new WaitForFixedUpdate ();
 			}
-			pet.position += Vector3.left * (distance - 48);
+			pet.position += Vector3.left * (distance - DataConst.ONE_STEP);
 			break;
 		}
 		petRender.sortingOrder=500-petY*10+4;

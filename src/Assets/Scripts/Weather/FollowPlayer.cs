@@ -7,12 +7,12 @@ namespace Devildom
         // Use this for initialization
         void Start()
         {
-            transform.position = new Vector3(GameManager.Instance.player.transform.position.x, GameManager.Instance.player.transform.position.y + 24, -10);
+            transform.position = new Vector3(GameManager.Instance.player.transform.position.x, GameManager.Instance.player.transform.position.y + DataConst.TUNING_BY_PIVOT, -10);
         }
 
         public void SetPosition(Vector2 position)
         {
-            transform.position = new Vector3(position.x, position.y + 24, -10);
+            transform.position = new Vector3(position.x, position.y + DataConst.TUNING_BY_PIVOT, -10);
         }
 
         // Update is called once per frame
@@ -25,7 +25,7 @@ namespace Devildom
             }
             if (GameManager.Instance.player.gameObject.activeSelf)
             {
-                transform.position = new Vector3(GameManager.Instance.player.transform.position.x, GameManager.Instance.player.transform.position.y + 24, -10);
+                transform.position = new Vector3(GameManager.Instance.player.transform.position.x, GameManager.Instance.player.transform.position.y + DataConst.TUNING_BY_PIVOT, -10);
             }
         }
 
